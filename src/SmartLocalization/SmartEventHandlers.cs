@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace SmartLocalization
+{
+    // Delegate definitions
+    public delegate void ChangeLanguageEventHandler(LanguageManager thisLanguageManager);
+}
