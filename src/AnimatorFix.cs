@@ -14,9 +14,9 @@ public class AnimatorFix : MonoBehaviour //looped animation defines tans radius 
 
     private void OnEnable()
     {
-        if (Objct.RingRadiusType == TransRingRadius.Little)
+        if (Objct.RingRadiusType == RingRadiusType.Internal)
         {
-            // Little maps to 1; every other radius type maps to 2.
+            // Internal maps to 1; every other radius type maps to 2.
             Animator.SetInteger("Radius",1);
         }
         else

@@ -30,7 +30,8 @@ public class BuildConfigurator
         GooglePlay,
         AppleStore,
         Amazon,
-        Samsung
+        Samsung,
+        Testing
     }
 
     public CommonSettings Common { get; protected set; }

@@ -207,6 +207,7 @@ public class MainScreen : BaseScreen
         }
 
         var popup = ViewManager.GetPopup<PrivacyPolicyPopup>();
+        popup.SetCloseListener(callback);
         popup.Show();
     }
 

@@ -1,0 +1,7 @@
+public class Coin : RingItem
+{
+	protected override void OnActivated()
+	{
+		Singleton<GameManager>.Instance.CollectCoin();
+	}
+}

@@ -1,0 +1,6 @@
+public interface IBannerAdsPovider
+{
+	void ShowBannerAd();
+	void HideBannerAd();
+	void StopBannerAd();
+}

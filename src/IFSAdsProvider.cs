@@ -1,0 +1,7 @@
+using System;
+
+public interface IFSAdsProvider
+{
+	void CacheFSAd(string levelTitle);
+	bool ShowFSAd(string levelTitle, Action callback);
+}
