@@ -1,0 +1,67 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// One game launch on the example's scene, driven by the example's commands as a player would.
+/// Each launch starts from a fresh scene; a PlayerPrefs file is kept between launches of one test.
+/// </summary>
+public sealed class TestGame : IDisposable
+{
+	private static readonly string PrefsFile = Path.Combine(Path.GetTempPath(), "game-tests-prefs.json");
+
+	public TestGame(params string[] buildFlags)
+	{
+		File.Delete(PrefsFile);
+		Launch(buildFlags);
+	}
+
+	/// <summary>
+	/// Quits and starts the game again on the same PlayerPrefs.
+	/// </summary>
+	public void Relaunch(params string[] buildFlags)
+	{
+		Launch(buildFlags);
+	}
+
+	private static void Launch(string[] buildFlags)
+	{
+		UnityHost.Reset();
+		// A fresh process would start without a store connection.
+		foreach (var name in new[] { "storeController", "storeExtensionProvider" })
+			typeof(InAppManager).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		PlayerPrefs.FilePath = PrefsFile;
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		Application.QuitRequested = false;
+		UnityEngine.Random.InitState(1);
+		Scene.Build(buildFlags);
+		UnityHost.Step(1f / 60f);
+		UnityHost.SendMessageToAll("OnApplicationFocus", true);
+	}
+
+	/// <summary>
+	/// Runs example commands and returns what they printed.
+	/// </summary>
+	public string Run(params string[] commands)
+	{
+		var output = new StringWriter();
+		foreach (var command in commands)
+			Host.Execute(command, output);
+		return output.ToString();
+	}
+
+	public static T Get<T>() where T : MonoBehaviour
+	{
+		return Singleton<T>.Instance;
+	}
+
+	public void Dispose()
+	{
+		UnityHost.Reset();
+		File.Delete(PrefsFile);
+	}
+}
