@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 public static class Host
@@ -21,6 +22,7 @@ public static class Host
 			return;
 		}
 		output.WriteLine("> " + line);
+		var quitting = Application.QuitRequested;
 		var parts = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
 		var argument = parts.Length > 1 ? parts[1].Trim() : null;
 		try
@@ -64,7 +66,7 @@ public static class Host
 					Dump(output);
 					break;
 				case "quit":
-					UnityHost.SendMessageToAll("OnApplicationQuit");
+					Application.Quit();
 					break;
 				default:
 					output.WriteLine("error: unknown command: " + parts[0]);
@@ -79,6 +81,10 @@ public static class Host
 			}
 			output.WriteLine("error: " + e.GetType().Name + ": " + e.Message);
 			Console.Error.WriteLine(e);
+		}
+		if (!quitting && Application.QuitRequested)
+		{
+			UnityHost.SendMessageToAll("OnApplicationQuit");
 		}
 	}
 
@@ -135,15 +141,15 @@ public static class Host
 			output.WriteLine("dropped: screen locked");
 			return;
 		}
-		var controls = SceneTools.SceneObjects()
-			.SelectMany(go => go.GetComponents<Button>())
-			.Where(b => Enumerable.Range(0, b.onClick.GetPersistentEventCount())
-				.Any(i => b.onClick.GetPersistentTarget(i) == (UnityEngine.Object)target && b.onClick.GetPersistentMethodName(i) == methodName))
+		var controls = SceneTools.SceneObjects().SelectMany(Controls)
+			.Where(c => Enumerable.Range(0, c.call.GetPersistentEventCount())
+				.Any(i => c.call.GetPersistentTarget(i) == (UnityEngine.Object)target && c.call.GetPersistentMethodName(i) == methodName))
+			.Select(c => c.control)
 			.ToList();
-		if (controls.Count > 0 && !controls.Any(b => b.gameObject.activeInHierarchy && b.enabled && b.interactable))
+		if (controls.Count > 0 && !controls.Any(c => c.gameObject.activeInHierarchy && c.enabled && c.interactable))
 		{
-			var b = controls[0];
-			output.WriteLine("dropped: button " + b.name + " is " + (!b.gameObject.activeInHierarchy ? "inactive" : !b.enabled ? "disabled" : "not interactable"));
+			var c = controls[0];
+			output.WriteLine("dropped: " + c.name + " is " + (!c.gameObject.activeInHierarchy ? "inactive" : !c.enabled ? "disabled" : "not interactable"));
 			return;
 		}
 
@@ -155,6 +161,11 @@ public static class Host
 		}
 		method.Invoke(target, args);
 	}
+
+	/// <summary>The UI controls of an object with the event that calls their listeners.</summary>
+	private static IEnumerable<(Selectable control, UnityEventBase call)> Controls(GameObject go) =>
+		go.GetComponents<Button>().Select(b => ((Selectable)b, (UnityEventBase)b.onClick))
+			.Concat(go.GetComponents<Toggle>().Select(t => ((Selectable)t, (UnityEventBase)t.onValueChanged)));
 
 	private static object Convert(string text, Type type)
 	{
@@ -172,7 +183,7 @@ public static class Host
 		output.WriteLine("screen " + (screen != null ? screen.GetType().Name : "none") + (ScreenLock.Instance.IsActive ? " (locked)" : string.Empty));
 		if (screen != null)
 		{
-			Texts(screen.transform, output);
+			Contents(screen.transform, output);
 		}
 		var open = ((List<BasePopup>)SceneTools.Get(views, "openPopups")).ToList();
 		var closing = SceneTools.SceneObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<BasePopup>())
@@ -180,7 +191,7 @@ public static class Host
 		foreach (var popup in open.Concat(closing))
 		{
 			output.WriteLine("popup " + popup.GetType().Name + (open.Contains(popup) ? string.Empty : " (closing)"));
-			Texts(popup.transform, output);
+			Contents(popup.transform, output);
 		}
 
 		var game = GameManager.Instance;
@@ -189,7 +200,7 @@ public static class Host
 			return;
 		}
 		output.WriteLine("run " + GameManager.LevelSettings.name + " " + game.GameState + (game.IsGodMode ? " (god mode)" : string.Empty));
-		Texts(UnityEngine.Object.FindObjectOfType<TutorialManager>().transform, output);
+		Contents(UnityEngine.Object.FindObjectOfType<TutorialManager>().transform, output);
 		var ring = game.PlayerRing;
 		if (ring == null)
 		{
@@ -203,15 +214,30 @@ public static class Host
 		}
 	}
 
-	private static void Texts(Transform root, TextWriter output)
+	/// <summary>The pressable controls (with the methods they call) and the non-empty texts under root.</summary>
+	private static void Contents(Transform root, TextWriter output)
 	{
+		var controls = SceneTools.Hierarchy(root).Where(go => go.activeInHierarchy).SelectMany(Controls)
+			.Where(c => c.control.enabled && c.control.interactable)
+			.Select(c => c.control.name + " -> " + string.Join(", ", Enumerable.Range(0, c.call.GetPersistentEventCount()).Select(c.call.GetPersistentMethodName)))
+			.ToList();
+		for (var i = 0; i < controls.Count;)
+		{
+			var same = controls.Skip(i).TakeWhile(c => c == controls[i]).Count();
+			output.WriteLine("  [" + controls[i] + (same > 1 ? " (x" + same + ")" : string.Empty) + "]");
+			i += same;
+		}
 		foreach (var text in SceneTools.Hierarchy(root).Where(go => go.activeInHierarchy).Select(go => go.GetComponent<Text>())
 			.Where(t => t != null && !string.IsNullOrEmpty(t.text)))
 		{
 			var path = text.name;
 			for (var t = text.transform.parent; t != root && t != null; t = t.parent)
 			{
-				path = t.name + "/" + path;
+				if (t.name.EndsWith("(Clone)"))
+				{
+					path = t.name + "#" + (t.GetSiblingIndex() + 1) + "/" + path;
+					break;
+				}
 			}
 			output.WriteLine("  " + path + ": " + text.text.Replace("\n", "\\n"));
 		}

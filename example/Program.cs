@@ -14,7 +14,7 @@ public static class Program
 		while ((line = Console.ReadLine()) != null)
 		{
 			Host.Execute(line, Console.Out);
-			if (line.Trim() == "quit" || Application.QuitRequested)
+			if (Application.QuitRequested)
 			{
 				break;
 			}

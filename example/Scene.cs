@@ -15,6 +15,7 @@ public static class Scene
 	public static void Build(params string[] buildFlags)
 	{
 		UnityHost.BeginLoad();
+		Application.QuitRequested = false;
 		TutorialManager.TutorialType = buildFlags.Contains("DynamicTutorial") ? TutorialType.Dynamic : TutorialType.Static;
 
 		var camera = Add<Camera>("Main Camera");
@@ -72,7 +73,7 @@ public static class Scene
 		BuildTasks(Add<TasksManager>("TasksManager"), themes, players);
 
 		var screenLock = Add<ScreenLock>("ScreenLock");
-		var game = BuildViews(Add<ViewManager>("ViewManager"));
+		var game = BuildViews(Add<ViewManager>("ViewManager"), audio);
 
 		GamePrefabs.SetupGameManager(Add<GameManager>("GameManager"));
 		var tutorial = Add<TutorialManager>("TutorialManager");
@@ -320,7 +321,7 @@ public static class Scene
 		unlocker.RewardTheme = themes["BlueSimple"];
 	}
 
-	private static GameScreen BuildViews(ViewManager manager)
+	private static GameScreen BuildViews(ViewManager manager, AudioManager audio)
 	{
 		var size = new Vector2(Screen.width, Screen.height);
 		T View<T>(Type type) where T : Component
@@ -400,9 +401,10 @@ public static class Scene
 				case DailyRewardPopup p:
 					Nest(p, "PrizeLineBlock", "PrizeLineMover");
 					Nest(p, "PrizeLineMover", "PrizeLinePart1", "PrizeLinePart2");
+					Nest(p, "PlayButtonBlock", "PlayButton");
 					Wire(p, "BackCloseButton", "OnBackClicked");
 					Wire(p, "PlayButton", "OnPlayClicked");
-					Set(p, "DailyRewardPrizeBlockPrefab", Prefab<DailyRewardPrizeBlock>("DailyRewardPrizeBlock").gameObject);
+					Set(p, "DailyRewardPrizeBlockPrefab", Prefab<DailyRewardPrizeBlock>("DailyRewardPrizeBlock", false).gameObject);
 					break;
 				case DailyRewardPrizePopup p:
 					Wire(p, "OneMoreTimeButton", "OnOneMoreClicked");
@@ -432,6 +434,13 @@ public static class Scene
 					Set(item, "CompletedColor", new Color(0.4f, 0.85f, 0.4f));
 					Set(p, "MissionItemPrefab", item.gameObject);
 					break;
+				case SettingsPopup p:
+					foreach (var name in new[] { "Sound", "Music" })
+					{
+						var toggle = Add<Toggle>(name + "Toggle", p.transform);
+						toggle.onValueChanged.AddListener((UnityAction<bool>)Delegate.CreateDelegate(typeof(UnityAction<bool>), audio, "OnOff" + name));
+					}
+					break;
 				case ThemesPopup p:
 					Set(p, "ThemeItemPrefab", Prefab<ThemeItem>("ThemeItem").gameObject);
 					Set(p, "PlayerItemPrefab", Prefab<PlayerItem>("PlayerItem").gameObject);
@@ -454,10 +463,15 @@ public static class Scene
 		}
 	}
 
-	private static T Prefab<T>(string name) where T : Component
+	/// <summary>A list item prefab whose own Button calls its OnClick.</summary>
+	private static T Prefab<T>(string name, bool clickable = true) where T : Component
 	{
 		var prefab = UnityHost.CreatePrefab(name).AddComponent<T>();
 		Fill(prefab.gameObject);
+		if (clickable)
+		{
+			Wire(prefab, null, "OnClick");
+		}
 		return prefab;
 	}
 
@@ -479,10 +493,10 @@ public static class Scene
 		}
 	}
 
-	/// <summary>A Button on the object of the field whose click calls the owner's method.</summary>
+	/// <summary>A Button on the object of the field (or on the owner's own object) whose click calls the owner's method.</summary>
 	private static Button Wire(Component owner, string field, string method)
 	{
-		var go = Slot(owner, field);
+		var go = field != null ? Slot(owner, field) : owner.gameObject;
 		var button = go.GetComponent<Button>() ?? go.AddComponent<Button>();
 		button.onClick.AddListener((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), owner, method));
 		return button;
