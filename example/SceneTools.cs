@@ -64,7 +64,7 @@ public static class SceneTools
 		{
 			foreach (var f in type.GetFields(Members))
 			{
-				if (!f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
+				if (!f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
 				{
 					yield return f;
 				}
