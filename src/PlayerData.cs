@@ -360,7 +360,7 @@ public static class PlayerData
 
 	public static int RateGameCount
 	{
-		get { return PlayerPrefs.GetInt("RateGameCount", -1); }
+		get { return PlayerPrefs.GetInt("RateGameCount", 0); }
 		set { PlayerPrefs.SetInt("RateGameCount", value); }
 	}
 	#endregion

@@ -12,7 +12,7 @@ using Xunit;
 /// </summary>
 public sealed class TestGame : IDisposable
 {
-	private static readonly string PrefsFile = Path.Combine(Path.GetTempPath(), "game-tests-prefs.json");
+	private static readonly string PrefsFile = Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + Environment.ProcessId + ".json");
 
 	public TestGame(params string[] buildFlags)
 	{
@@ -31,9 +31,11 @@ public sealed class TestGame : IDisposable
 	private static void Launch(string[] buildFlags)
 	{
 		UnityHost.Reset();
-		// A fresh process would start without a store connection.
+		// A fresh process would start without a store connection, a banner or a signed-in player.
 		foreach (var name in new[] { "storeController", "storeExtensionProvider" })
 			typeof(InAppManager).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		AppodealAds.Unity.Api.Appodeal.BannerVisible = false;
+		GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
 		PlayerPrefs.FilePath = PrefsFile;
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		Application.QuitRequested = false;

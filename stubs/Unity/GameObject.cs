@@ -79,16 +79,6 @@ namespace UnityEngine
             {
                 return m_Transform;
             }
-            foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-            {
-                foreach (var required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
-                {
-                    if (required != null && GetComponent(required) == null)
-                    {
-                        AddComponent(required);
-                    }
-                }
-            }
             var component = (Component)Activator.CreateInstance(componentType, true);
             component.m_GameObject = this;
             m_Components.Add(component);

@@ -1,0 +1,316 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
+using AppodealAds.Unity.Api;
+using BraviNor.PlatformUtils;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+/// <summary>
+/// The jobs whose end is a service stand-in: store, ads, daily reward, rate, subscription, config
+/// server, cross promotion, leaderboards and notifications. Debug logs (the stand-ins' output) are
+/// captured per test.
+/// </summary>
+public class ServicesTests : IDisposable
+{
+	private const string ConfigUrl = "https://games.example/services/projects/circle/data/v120/config/gp/";
+	private const string Rewrite = "WWW_URL_REWRITE";
+
+	private readonly StringWriter log = new StringWriter();
+	private readonly TextWriter console = Console.Out;
+	private readonly string rewrite = Environment.GetEnvironmentVariable(Rewrite);
+
+	public ServicesTests()
+	{
+		Console.SetOut(log);
+		NoConfigServer();
+	}
+
+	public void Dispose()
+	{
+		Console.SetOut(console);
+		Environment.SetEnvironmentVariable(Rewrite, rewrite);
+		UnityPurchasing.TestAcceptsPurchases = false;
+	}
+
+	/// <summary>
+	/// A first launch up to the main screen (privacy policy closed).
+	/// </summary>
+	internal static TestGame Start(params string[] flags)
+	{
+		var game = new TestGame(flags);
+		game.Run("wait 1", "click PrivacyPolicyPopup.OnCloseClicked", "wait 1");
+		return game;
+	}
+
+	/// <summary>
+	/// One run (tutorial done) that an enemy ends with the given score; the continue is declined.
+	/// Returns the dump back on the main screen.
+	/// </summary>
+	internal static string Play(TestGame game, int score = 0, string button = "OnMainArcadeClicked")
+	{
+		PlayerData.TutorialCompleted = true;
+		game.Run("click MainScreen." + button, "wait 3");
+		var gm = TestGame.Get<GameManager>();
+		gm.PlayerScore = score;
+		gm.LoseGame(LoseCause.EnemyCollide, false);
+		return game.Run("wait 1", "click ContinueGamePopup.OnCloseClicked", "wait 2", "dump");
+	}
+
+	/// <summary>
+	/// No config server unless a test serves one: the download fails at once and the game keeps its
+	/// defaults (or its cache).
+	/// </summary>
+	internal static void NoConfigServer()
+	{
+		ServeConfig(Path.Combine(Path.GetTempPath(), "t3-no-config-server"));
+	}
+
+	/// <summary>
+	/// Serves the config server from a folder: the repo's stand-in (found upwards from the test's
+	/// output folder, else from this source file, as the output may be outside the repo) or another.
+	/// </summary>
+	internal static void ServeConfig(string folder = null)
+	{
+		Environment.SetEnvironmentVariable(Rewrite, ConfigUrl + "=" + (folder ?? ConfigServerFolder()));
+	}
+
+	private static string ConfigServerFolder([CallerFilePath] string source = "")
+	{
+		foreach (var start in new[] { AppContext.BaseDirectory, Path.GetDirectoryName(source) })
+		{
+			for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+			{
+				var folder = Path.Combine(dir.FullName, "stubs", "config-server");
+				if (Directory.Exists(folder))
+				{
+					return folder + Path.DirectorySeparatorChar;
+				}
+			}
+		}
+		throw new DirectoryNotFoundException("stubs/config-server");
+	}
+
+	[Fact]
+	public void StoreDeclinesRefusesOfflineRestoresAndAcceptsOnlyForTheTest()
+	{
+		using var game = Start();
+		const string error = "MessageText: Something went wrong";
+		Assert.Contains(error, game.Run("click MainScreen.OnNoAdsClicked", "wait 1", "dump"));
+		game.Run("click MessagePopup.OnCloseClicked", "wait 1", "click MainScreen.OnThemesClicked", "wait 1",
+			"click ThemesPopup.OnPlayersTabClicked", "click PlayerItem#4.OnClick", "wait 1");
+		Assert.Contains(error, game.Run("click PlayerPurchasePopup.OnIAPPurchaseClicked", "wait 1", "dump"));
+		game.Run("click MessagePopup.OnCloseClicked", "wait 1", "click PlayerPurchasePopup.OnCloseClicked", "wait 1",
+			"click ThemesPopup.OnCloseClicked", "wait 1", "click MainScreen.OnSubscribeClicked", "wait 1");
+		Assert.Contains(error, game.Run("click SubscriptionDiamondPopup.OnIAPPurchaseClicked", "wait 1", "dump"));
+		game.Run("click MessagePopup.OnCloseClicked", "wait 1", "offline");
+		Assert.Contains("MessageText: No internet connection.", game.Run("click SubscriptionDiamondPopup.OnIAPPurchaseClicked", "wait 1", "dump"));
+		game.Run("click MessagePopup.OnCloseClicked", "wait 1", "click SubscriptionDiamondPopup.OnCloseClicked", "wait 1", "online",
+			"click MainScreen.OnSettingsClicked", "wait 1");
+		// The Google Play build has no restore call of its own, so the restore reports the error.
+		Assert.Contains(error, game.Run("click SettingsPopup.OnRestoreClicked", "wait 1", "dump"));
+		game.Run("click MessagePopup.OnCloseClicked", "wait 1", "click SettingsPopup.OnCloseClicked", "wait 1");
+		Assert.True(PlayerData.AdsEnabled && !PlayerData.IsPlayerPurchased("Taxi") && !TestGame.Get<ShopManager>().IsSubscriptionDiamondActive);
+
+		UnityPurchasing.TestAcceptsPurchases = true;
+		Assert.Contains("MessageText: Thank you for your purchase!", game.Run("click MainScreen.OnNoAdsClicked", "wait 1", "dump"));
+		Assert.False(PlayerData.AdsEnabled);
+		Assert.False(Appodeal.BannerVisible);
+		Assert.Contains("NoAdsButton is inactive", game.Run("click MessagePopup.OnCloseClicked", "wait 1", "click MainScreen.OnNoAdsClicked"));
+		game.Run("click MainScreen.OnThemesClicked", "wait 1", "click ThemesPopup.OnPlayersTabClicked", "click PlayerItem#4.OnClick", "wait 1");
+		Assert.Contains("Thank you for your purchase!", game.Run("click PlayerPurchasePopup.OnIAPPurchaseClicked", "wait 2", "dump"));
+		Assert.True(PlayerData.IsPlayerPurchased("Taxi"));
+		Assert.Equal("Taxi", PlayerData.DefaultPlayerId);
+		game.Run("click MessagePopup.OnCloseClicked", "wait 1", "click ThemesPopup.OnCloseClicked", "wait 1", "click MainScreen.OnSubscribeClicked", "wait 1");
+		var subscribed = game.Run("click SubscriptionDiamondPopup.OnIAPPurchaseClicked", "wait 2", "click MessagePopup.OnCloseClicked", "wait 2", "dump");
+		Assert.Contains("popup SubscriptionRewardPopup", subscribed);
+		Assert.Contains("RewardCoinsText: 200", subscribed);
+		Assert.Contains("CoinsText: 200", subscribed);
+		Assert.True(TestGame.Get<ShopManager>().IsSubscriptionDiamondActive);
+		Assert.Contains("SubscribeButton is inactive", game.Run("click SubscriptionRewardPopup.OnCloseClicked", "wait 1", "click MainScreen.OnSubscribeClicked"));
+	}
+
+	private static void DailyRewardTaken()
+	{
+		PlayerData.DailyRewardDay = DateTime.Now.DayOfYear;
+	}
+
+	private static string CloseRecord(TestGame game)
+	{
+		return game.Run("click RecordPopup.OnCloseClicked", "wait 1", "dump");
+	}
+
+	[Fact]
+	public void DailyRewardAfterThreePlaysSpinsTwiceWithTheVideoThenComesTomorrow()
+	{
+		using var game = Start();
+		PlayerData.TotalPlaysCount = 1;
+		Assert.DoesNotContain("popup DailyRewardPopup", Play(game));
+		Assert.Contains("popup DailyRewardPopup", Play(game));
+		Assert.Contains("BackCloseButton is disabled", game.Run("click DailyRewardPopup.OnBackClicked"));
+		// The prize popup shows the prize, and the coins grow by it (or the item is owned).
+		void Spin()
+		{
+			var coins = PlayerData.CoinsCount;
+			var dump = game.Run("click DailyRewardPopup.OnPlayClicked", "wait 6", "dump", "wait 1");
+			Assert.Contains("popup DailyRewardPrizePopup", dump);
+			var prize = Regex.Match(dump, @"RewardCoinsText: (\d+)");
+			Assert.True(prize.Success ? PlayerData.CoinsCount == coins + int.Parse(prize.Groups[1].Value)
+				: PlayerData.IsPlayerPurchased("GreenBall") || PlayerData.IsThemePurchased("BlueSimple"));
+		}
+		Spin();
+		Assert.DoesNotContain("popup DailyRewardPrizePopup", game.Run("click DailyRewardPrizePopup.OnOneMoreClicked", "wait 1", "dump"));
+		Assert.Contains("Appodeal: show 4", log.ToString());
+		Spin();
+		Assert.Contains("OneMoreTimeButton is inactive", game.Run("click DailyRewardPrizePopup.OnOneMoreClicked"));
+		Assert.DoesNotContain("dropped", game.Run("wait 1", "click DailyRewardPrizePopup.OnCloseClicked", "wait 1", "click DailyRewardPopup.OnBackClicked"));
+		Assert.DoesNotContain("popup Daily", game.Run("wait 1", "dump"));
+
+		game.Relaunch();
+		Assert.DoesNotContain("popup DailyRewardPopup", game.Run("wait 2", "dump"));
+		PlayerData.DailyRewardDay = DateTime.Now.AddDays(-1).DayOfYear;
+		game.Relaunch();
+		Assert.Contains("popup DailyRewardPopup", game.Run("wait 2", "dump"));
+	}
+
+	[Fact]
+	public void RatePopupAfterARecordOnceEnoughPlaysThenAnotherDayOrNeverAfterRating()
+	{
+		using var game = Start();
+		DailyRewardTaken();
+		PlayerData.TotalPlaysCount = 3;
+		Play(game, 1);
+		Assert.DoesNotContain("popup RateGamePopup", CloseRecord(game));
+		Play(game, 2);
+		Assert.Contains("popup RateGamePopup", CloseRecord(game));
+		game.Run("wait 1", "click RateGamePopup.OnCloseClicked", "wait 1");
+		Play(game, 3);
+		Assert.DoesNotContain("popup RateGamePopup", CloseRecord(game));
+		PlayerData.RateGameTime = DateTime.Now.AddDays(-1);
+		Play(game, 4);
+		Assert.Contains("popup RateGamePopup", CloseRecord(game));
+		Assert.DoesNotContain("popup RateGamePopup", game.Run("wait 1", "click RateGamePopup.OnRateClicked", "wait 1", "dump"));
+		Assert.Contains("Application.OpenURL: market://details?id=com.privito.circle", log.ToString());
+		Play(game, 5);
+		Assert.DoesNotContain("popup RateGamePopup", CloseRecord(game));
+	}
+
+	[Fact]
+	public void SubscriptionPopupFromItsButtonAndByItselfAfterTenPlaysButNotOnAFirstLaunch()
+	{
+		using var game = Start();
+		var popup = game.Run("click MainScreen.OnSubscribeClicked", "wait 1", "dump");
+		Assert.Contains("DescriptionText: No ads, special players and themes, and 200 coins every day.", popup);
+		Assert.Contains("IAPPriceText: Free trial, then", popup);
+		game.Run("click SubscriptionDiamondPopup.OnCloseClicked", "wait 1");
+		DailyRewardTaken();
+		PlayerData.TotalPlaysCount = 9;
+		Assert.DoesNotContain("popup SubscriptionDiamondPopup", Play(game));
+		game.Relaunch();
+		game.Run("wait 1");
+		Assert.Contains("popup SubscriptionDiamondPopup", Play(game));
+	}
+
+	[Fact]
+	public void ServerConfigIsDownloadedAndCachedElseTheCacheElseDefaults()
+	{
+		ServeConfig();
+		using var game = Start();
+		var served = File.ReadAllText(Path.Combine(ConfigServerFolder(), "config.json"));
+		Assert.Equal(6, TestGame.Get<ServerConfig>().Config.Game.RateGamePlaysCount);
+		Assert.Equal(served, PlayerPrefs.GetString("ServerConfig"));
+		Assert.Contains("CrossPromoButtonText: +150", game.Run("dump"));
+
+		NoConfigServer();
+		game.Relaunch();
+		game.Run("wait 1");
+		Assert.True(TestGame.Get<ServerConfig>().ConfigUpdated);
+		Assert.Equal(6, TestGame.Get<ServerConfig>().Config.Game.RateGamePlaysCount);
+		Assert.Equal(150, TestGame.Get<ServerConfig>().Config.CrossPromo.RewardCoins);
+
+		PlayerPrefs.DeleteKey("ServerConfig");
+		game.Relaunch();
+		game.Run("wait 1");
+		Assert.Equal(5, TestGame.Get<ServerConfig>().Config.Game.RateGamePlaysCount);
+		Assert.Equal(200, TestGame.Get<ServerConfig>().Config.CrossPromo.RewardCoins);
+	}
+
+	[Fact]
+	public void CrossPromoButtonOpensEachGameOnceForItsCoins()
+	{
+		ServeConfig();
+		using var game = Start();
+		Assert.Contains("CrossPromoButtonText: +150", game.Run("dump"));
+		var popup = game.Run("click MainScreen.OnCrossPromoButtonClicked", "wait 1", "dump");
+		Assert.Contains("Description: Install this game and get 150 coins!", popup);
+		game.Run("click CrossPromoPopup.OnOpenClicked", "wait 1");
+		Assert.Contains("CoinsText: 150", game.Run("dump"));
+		game.Run("click MainScreen.OnCrossPromoButtonClicked", "wait 1", "click CrossPromoPopup.OnOpenClicked", "wait 1");
+		var text = log.ToString();
+		Assert.Contains("Application.OpenURL: https://play.google.com/store/apps/details?id=com.example.catratgo", text);
+		Assert.Contains("Application.OpenURL: https://play.google.com/store/apps/details?id=com.privito.miningGunz", text);
+		var after = game.Run("dump", "click MainScreen.OnCrossPromoButtonClicked");
+		Assert.Contains("CoinsText: 300", after);
+		Assert.Contains("CrossPromoButton is inactive", after);
+		game.Relaunch();
+		Assert.DoesNotContain("CrossPromoButton", game.Run("wait 1", "dump"));
+	}
+
+	[Fact]
+	public void LeaderboardsOpenAndArcadeAndHellScoresAreReported()
+	{
+		using var game = Start("HellUnlocked");
+		game.Run("click MainScreen.OnLeaderboardsClicked", "wait 1");
+		Assert.Contains("PlayGames: ShowLeaderboardUI", log.ToString());
+		Play(game, 3, "OnSmallArcadeClicked");
+		CloseRecord(game);
+		Play(game, 2, "OnMainHellClicked");
+		Assert.Contains("PlayGames: ReportScore " + GPGSIds.leaderboard + " 3", log.ToString());
+		Assert.Contains("PlayGames: ReportScore " + GPGSIds.leaderboard_hell + " 2", log.ToString());
+	}
+
+	[Fact]
+	public void PauseAndQuitScheduleNotificationsAtDaytimeAndResumeCancelsThem()
+	{
+		using var game = Start();
+		var scheduled = AndroidNotificationsModuleImpl.Scheduled;
+		game.Run("pause");
+		Assert.Equal(new[] { 1000 }, scheduled.Keys);
+		game.Run("resume");
+		Assert.Empty(scheduled);
+		PlayerData.DailyRewardsActivated = true;
+		game.Run("quit");
+		Assert.Equal("Your daily reward is waiting for you!", scheduled[2000].Text);
+		Assert.Equal("The rings miss you. Come back and beat your record!", scheduled[1000].Text);
+		foreach (var n in scheduled.Values)
+		{
+			Assert.Equal("Time to play!", n.Title);
+			// The delay is whole seconds, so a time moved to 9:00 may fall a second before it.
+			Assert.InRange(n.FireTime.TimeOfDay, new TimeSpan(8, 59, 58), new TimeSpan(20, 59, 59));
+		}
+		Assert.InRange((scheduled[2000].FireTime - DateTime.Now).TotalHours, 12, 36);
+		Assert.InRange((scheduled[1000].FireTime - DateTime.Now).TotalHours, 60, 84);
+	}
+
+	[Fact]
+	public void BannerOnTheMainScreenAndAFullscreenAdBetweenRunsByCountAndInterval()
+	{
+		using var game = Start();
+		Assert.True(Appodeal.BannerVisible);
+		DailyRewardTaken();
+		PlayerData.TotalPlaysCount = 3;
+		int Shown() => log.ToString().Split("Appodeal: show 1 ").Length - 1;
+		Play(game);
+		Assert.Equal(0, Shown());
+		Assert.Contains("screen MainScreen", Play(game));
+		Assert.Equal(1, Shown());
+		Assert.InRange((DateTime.Now - PlayerData.AdLastTime).TotalSeconds, 0, 30);
+		Play(game);
+		Assert.Equal(1, Shown());
+		PlayerData.AdLastTime = DateTime.Now.AddSeconds(-61);
+		Play(game);
+		Assert.Equal(2, Shown());
+	}
+}
