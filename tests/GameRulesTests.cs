@@ -1,0 +1,177 @@
+using System.Linq;
+using Xunit;
+using static RunPlayer;
+
+public class GameRulesTests
+{
+	[Fact]
+	public void CollisionNeedsOverlapAndASharedSide()
+	{
+		using var game = new TestGame();
+		ToMainScreen();
+		Start("OnMainArcadeClicked");
+		Do("pause");
+		var angle = Player.AnglePosition;
+		var sameWall = PlaceEnemy(EnemyType.OneSidedSawStatic, RingRadiusType.External, angle);
+		var otherWall = PlaceEnemy(EnemyType.OneSidedSawStatic, RingRadiusType.Internal, angle);
+		var apart = PlaceEnemy(EnemyType.OneSidedSawStatic, RingRadiusType.External, angle + 15f);
+		var twoSided = PlaceEnemy(EnemyType.TwoSidedSawPendulum, RingRadiusType.Base, angle);
+		var ball = PlaceEnemy(EnemyType.BallNormal, RingRadiusType.Internal, angle);
+		Assert.True(Player.IsCollide(sameWall));
+		Assert.False(Player.IsCollide(otherWall));
+		Assert.False(Player.IsCollide(apart));
+		Assert.True(Player.IsCollide(twoSided));
+		Assert.True(Player.IsCollide(ball));
+
+		Player.SetRingRadius(RingRadiusType.Base);
+		Assert.False(Player.IsCollide(sameWall));
+		Assert.True(Player.IsCollide(twoSided));
+		Assert.True(Player.IsCollide(ball));
+	}
+
+	[Fact]
+	public void JumpGoesThroughAHoleOnlyOnTheWallItJumpsTo()
+	{
+		using var game = new TestGame();
+		ToMainScreen();
+		Start("OnMainArcadeClicked");
+		var ring = Game.PlayerRing;
+		var hole = ring.GetInternalHoles().First();
+
+		Player.SetPosition(hole.AnglePosition + 180f);
+		Do("tap", "wait 0.2");
+		Assert.Equal((ring, RingRadiusType.Internal, 0), (Game.PlayerRing, Player.RingRadiusType, Game.PlayerScore));
+
+		Do("tap", "wait 0.2");
+		var outer = UnityEngine.Object.Instantiate((Hole)SceneTools.Get(Game, "HolePrefab"));
+		outer.InitHole(40f, false);
+		outer.Place(ring, RingRadiusType.External, Player.AnglePosition + 20f);
+		Player.SetPosition(outer.AnglePosition);
+		Do("tap", "wait 0.2");
+		Assert.Equal((ring, RingRadiusType.Internal), (Game.PlayerRing, Player.RingRadiusType));
+
+		Do("tap", "wait 0.2");
+		var direction = Player.RingMovingDirection;
+		Player.SetPosition(hole.AnglePosition);
+		Do("tap", "wait 0.2");
+		Assert.Equal((ring.NextRing, 1), (Game.PlayerRing, Game.PlayerScore));
+		Assert.NotEqual(direction, Player.RingMovingDirection);
+	}
+
+	[Fact]
+	public void HolesChangeStateByTheLevelsModes()
+	{
+		using var game = new TestGame("DeveloperBuild");
+		ToMainScreen();
+
+		// Mission6: every hole alternates; common holes start open, the final one closed.
+		StartMission(6, godMode: true);
+		var hole = Game.PlayerRing.GetInternalHoles().First();
+		var final = FinalHole();
+		Assert.True(hole.ActualAngleSize > 0f);
+		Assert.Equal(0f, final.ActualAngleSize);
+		var sizes = Enumerable.Range(0, 360).Select(_ => { Do("wait 0.017"); return (hole.ActualAngleSize, final.ActualAngleSize); }).ToList();
+		Assert.Contains(sizes, s => s.Item1 == 0f);
+		Assert.Contains(sizes, s => s.Item2 > 0f);
+		Game.LoseGame(LoseCause.EnemyCollide, false);
+		Decline();
+
+		// Mission5: holes open once the player has been on their ring for the delay.
+		Do("back", "wait 1");
+		StartMission(5, godMode: true);
+		var own = Game.PlayerRing.GetExternalHoles().First();
+		var next = Game.PlayerRing.PreviousRing.GetExternalHoles().First();
+		Assert.Equal(0f, own.ActualAngleSize);
+		Do("wait 1.5");
+		Assert.True(own.ActualAngleSize > 30f);
+		Assert.Equal(0f, next.ActualAngleSize);
+		Game.LoseGame(LoseCause.EnemyCollide, false);
+		Decline();
+
+		// Mission4: a hole the player went through closes.
+		Do("back", "wait 1");
+		StartMission(4, godMode: true);
+		var used = Game.PlayerRing.GetInternalHoles().First();
+		Assert.True(Play(10f, () => Game.PlayerRing.IndexFromStart == 1));
+		Assert.True(used.ActualAngleSize > 0f);
+		Do("wait 0.5");
+		Assert.Equal(0f, used.ActualAngleSize);
+	}
+
+	private static Hole FinalHole()
+	{
+		var ring = Game.PlayerRing;
+		while (ring.IndexFromStart != GameManager.LevelSettings.FinalRingIndex)
+			ring = ring.NextRing;
+		return ring.GetRingObjects<Hole>().Single(h => h.IsFinal);
+	}
+
+	[Fact]
+	public void SpeedGrowsPerRingAndSlowingModeResetsItOnAHit()
+	{
+		using var game = new TestGame();
+		ToMainScreen();
+		LevelManager.Instance.Arcade.PlayerCollideEnemyMode = PlayerCollideEnemyMode.Slowing;
+		Start("OnMainArcadeClicked");
+		Assert.Equal(80f, Player.Speed);
+		Assert.True(Play(20f, () => Game.PlayerScore == 2));
+		Do("wait 0.1");
+		Assert.Equal(83f, Player.Speed);
+
+		PlaceEnemy(EnemyType.OneSidedSawStatic, Player.RingRadiusType, Player.AnglePosition + 3f * (int)Player.RingMovingDirection);
+		Do("wait 0.1");
+		Assert.True(Playing);
+		Assert.Equal(80f, Player.Speed);
+	}
+
+	[Fact]
+	public void ShieldAbsorbsOneHit()
+	{
+		using var game = new TestGame();
+		ToMainScreen();
+		StartMission(6);
+		Assert.IsType<CommonPlayerWithShield>(Player);
+		PlaceEnemy(EnemyType.OneSidedSawStatic, Player.RingRadiusType, Player.AnglePosition + 3f * (int)Player.RingMovingDirection);
+		Do("wait 0.2");
+		Assert.True(Playing);
+		Assert.True(Player.IsGodMode);
+		Assert.True(Play(5f, () => !Playing, jump: false));
+		Assert.Contains("popup ContinueGamePopup", Do("wait 1", "dump"));
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void GodModeOnlyInADeveloperBuild(bool developer)
+	{
+		using var game = developer ? new TestGame("DeveloperBuild") : new TestGame();
+		ToMainScreen();
+		Start("OnMainArcadeClicked");
+		Do("click GameScreen.GodModeClicked");
+		Assert.Equal(developer, Game.IsGodMode);
+		PlaceEnemy(EnemyType.OneSidedSawStatic, Player.RingRadiusType, Player.AnglePosition + 3f * (int)Player.RingMovingDirection);
+		Do("wait 0.5");
+		Assert.Equal(developer, Playing);
+		Assert.Equal(developer, Do("dump").Contains("(god mode)"));
+	}
+
+	[Fact]
+	public void PauseDuringARunShowsTheOverlayUntilResumed()
+	{
+		using var game = new TestGame();
+		ToMainScreen();
+		Start("OnMainArcadeClicked");
+		Assert.Contains("dropped", Do("click GameScreen.ResumeFromPause"));
+		Do("pause", "resume");
+		var angle = Player.AnglePosition;
+		Assert.Equal(GameState.Paused, Game.GameState);
+		Do("wait 1", "tap");
+		Assert.Equal(angle, Player.AnglePosition);
+		Assert.Equal(RingRadiusType.External, Player.RingRadiusType);
+
+		Assert.DoesNotContain("dropped", Do("click GameScreen.ResumeFromPause"));
+		Assert.True(Playing);
+		Do("wait 0.5");
+		Assert.NotEqual(angle, Player.AnglePosition);
+	}
+}

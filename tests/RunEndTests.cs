@@ -1,0 +1,163 @@
+using System.Linq;
+using Xunit;
+using static RunPlayer;
+
+public class RunEndTests
+{
+	private static string Score(int points, bool animate = true)
+	{
+		for (var i = 0; i < points; i++)
+			Game.IncreasePlayerScore();
+		Game.LoseGame(LoseCause.EnemyCollide, animate);
+		return Decline();
+	}
+
+	[Fact]
+	public void ArcadeRunEndsOnTheMainScreenWithLastAndBestScores()
+	{
+		using var game = new TestGame();
+		ToMainScreen();
+		Start("OnMainArcadeClicked");
+		Assert.True(Play(10f, () => Game.PlayerScore == 2));
+		Do("wait 0.1");
+		PlaceEnemy(EnemyType.OneSidedSawStatic, Player.RingRadiusType, Player.AnglePosition);
+		Do("wait 1");
+		Assert.Equal(GameState.Lost, Game.GameState);
+		Assert.Contains("popup ContinueGamePopup", Do("dump"));
+		var screen = Decline();
+		Assert.Contains("screen MainScreen", screen);
+		Assert.Contains("LastScoreText: 2", screen);
+		Assert.Contains("ArcadeRecordScoreText: 2", screen);
+		Assert.Contains("popup RecordPopup", screen);
+		Assert.Contains("RecordScoreText: 2", screen);
+
+		Do("wait 1", "click RecordPopup.OnCloseClicked", "wait 1");
+		Start("OnMainArcadeClicked");
+		screen = Score(1);
+		Assert.Contains("LastScoreText: 1", screen);
+		Assert.Contains("ArcadeRecordScoreText: 2", screen);
+		Assert.DoesNotContain("popup RecordPopup", screen);
+		Assert.Equal((2, 2), (PlayerData.ArcadePlaysCount, PlayerData.TotalPlaysCount));
+
+		game.Relaunch("HellUnlocked");
+		Do("wait 1");
+		Start("OnSmallArcadeClicked");
+		Assert.Contains("run ArcadeEasy Playing", Do("dump"));
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void ContinueRecallsThePlayerOnceUnlessUnlimited(bool unlimited)
+	{
+		using var game = new TestGame();
+		ToMainScreen();
+		ServerConfig.Instance.Config.Game.ContinueGameUnlimited = unlimited;
+		Start("OnMainArcadeClicked");
+		Game.IncreasePlayerScore();
+		var ring = Game.PlayerRing;
+		Game.LoseGame(LoseCause.EnemyCollide, true);
+		Do("wait 1", "click ContinueGamePopup.OnPlayClicked", "wait 1.5");
+		Assert.True(Playing);
+		Assert.True(Player.IsGodMode);
+		Assert.Equal((ring, 1), (Game.PlayerRing, Game.PlayerScore));
+
+		Game.LoseGame(LoseCause.EnemyCollide, true);
+		var screen = Do("wait 1", "dump");
+		Assert.Equal(unlimited, screen.Contains("popup ContinueGamePopup"));
+		if (unlimited)
+			screen = Do("wait 6", "dump");
+		Assert.Contains("screen MainScreen", screen);
+		Assert.Equal(1, PlayerData.LastScore);
+	}
+
+	[Fact]
+	public void HellRunKeepsItsOwnRecord()
+	{
+		using var game = new TestGame("HellUnlocked");
+		ToMainScreen();
+		Start("OnMainHellClicked");
+		var screen = Score(3);
+		Assert.Contains("HellRecordScoreText: 3", screen);
+		Assert.Contains("RecordScoreText: 3", screen);
+		Assert.True(((UnityEngine.GameObject)SceneTools.Get(ViewManager.GetPopup<RecordPopup>(), "HornsImage")).activeSelf);
+		Assert.Equal((3, 0, 0, 1), (PlayerData.HellRecordScore, PlayerData.ArcadeRecordScore, PlayerData.LastScore, PlayerData.HellPlaysCount));
+	}
+
+	[Fact]
+	public void LockedMissionsThenALostMissionReturnsToTheGrid()
+	{
+		using var game = new TestGame();
+		ToMainScreen();
+		Assert.Contains("popup LockedPopup", Do("click MainScreen.OnSmallMissionsClicked", "wait 1", "dump"));
+		Do("back", "wait 1");
+		PlayerData.MissionsUnlocked = true;
+
+		var popup = Do("click MainScreen.OnSmallMissionsClicked", "wait 0.5", "click MissionItem#3.OnClick", "wait 0.5", "dump");
+		Assert.Contains("popup MissionStartPopup", popup);
+		Assert.Contains("RecommendedPlayerDescription: " + SmartLocalization.LanguageManager.Instance.GetTextValue("player_GreenBall_Desc"), popup);
+		Do("click MissionStartPopup.OnPlayClicked", "wait 2");
+		Assert.Contains("run Mission3 Playing", Do("dump"));
+		var screen = Score(0, animate: false);
+		Assert.Contains("screen MainScreen", screen);
+		Assert.Contains("popup MissionsPopup", screen);
+		Assert.Equal(1, PlayerData.GetMissionTries("Mission3"));
+		Assert.False(PlayerData.IsMissionCompleted("Mission3"));
+	}
+
+	[Fact]
+	public void TaskOverlayAtTheStartAndItsRewardPopupOnReturn()
+	{
+		using var game = new TestGame();
+		ToMainScreen();
+		Do("click MainScreen.OnMainArcadeClicked", "wait 4.5", "click StaticTutorialPopup.OnCloseClicked", "wait 2");
+		var task = SmartLocalization.LanguageManager.Instance.GetTextValue("tasks_Task1_Desc").Replace("{0}", "10");
+		Assert.Contains("ActiveTaskText: " + task, Do("dump"));
+		Assert.DoesNotContain("ActiveTaskText", Do("wait 4", "dump"));
+
+		Score(10);
+		var screen = Do("wait 1", "click RecordPopup.OnCloseClicked", "wait 1", "dump");
+		Assert.Contains("popup TaskCompletedPopup", screen);
+		Assert.Contains("RewardCoinsText: 100", screen);
+		Assert.Equal(100, PlayerData.CoinsCount);
+		Assert.Equal(1, PlayerData.ActiveTaskNum);
+	}
+
+	[Fact]
+	public void DynamicTutorialWalksFourStepsThenStartsTasks()
+	{
+		using var game = new TestGame("DynamicTutorial");
+		ToMainScreen();
+		Do("click MainScreen.OnMainArcadeClicked", "wait 2");
+		Assert.NotNull(Game.FakePlayer);
+		for (var step = 1; step <= 4; step++)
+		{
+			if (step == 4)
+				Assert.True(Play(10f, () => Game.PlayerRing.IndexFromStart == 1));
+			var screen = Do("wait 2", "dump");
+			Assert.Equal(GameState.Paused, Game.GameState);
+			Assert.Contains("TutorialText: " + SmartLocalization.LanguageManager.Instance.GetTextValue("game_Tutorial_Text" + step), screen);
+			Do("click TutorialManager.OnOverlayClicked");
+			Assert.Equal(step < 2, Game.FakePlayer != null);
+		}
+		Assert.True(PlayerData.TutorialCompleted);
+		Assert.True(TasksManager.Instance.HasActiveTask);
+		Assert.Contains("ActiveTaskText", Do("wait 0.5", "dump"));
+	}
+
+	[Fact]
+	public void AdaptiveArcadeStageRisesOnAGoodScoreUpToTheLastLevel()
+	{
+		using var game = new TestGame();
+		ToMainScreen();
+		PlayerData.ABArcadeTestState = ABArcadeTestState.Adaptive;
+		foreach (var (score, stage) in new[] { (GameSettings.ABArcadeTestAdaptiveScore - 1, 0), (GameSettings.ABArcadeTestAdaptiveScore, 1), (50, 1) })
+		{
+			Start("OnMainArcadeClicked");
+			Assert.Equal("ArcadeAdaptive" + (PlayerData.ABArcadeTestAdaptiveStage + 1), GameManager.LevelSettings.name);
+			Score(score, animate: false);
+			Assert.Equal(stage, PlayerData.ABArcadeTestAdaptiveStage);
+			Do("back", "wait 1");
+		}
+	}
+}
