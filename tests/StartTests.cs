@@ -1,5 +1,4 @@
 using AppodealAds.Unity.Api;
-using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -9,9 +8,6 @@ public class StartTests
 	[Fact]
 	public void FirstLaunchShowsPrivacyPolicyThenStartsServices()
 	{
-		// A fresh process: nobody signed in, no banner.
-		PlayGamesPlatform.Instance.SignOut();
-		Appodeal.BannerVisible = false;
 		using var game = new TestGame();
 		Assert.Contains("popup PrivacyPolicyPopup", game.Run("wait 1", "dump"));
 		Assert.False(Appodeal.BannerVisible);
@@ -28,7 +24,6 @@ public class StartTests
 		Assert.DoesNotContain("dropped", game.Run("click MainScreen.OnNoAdsClicked", "wait 1", "back", "wait 1"));
 		Assert.Contains("popup SubscriptionDiamondPopup", game.Run("click MainScreen.OnSubscribeClicked", "wait 1", "dump"));
 
-		Appodeal.BannerVisible = false;
 		game.Relaunch();
 		output = game.Run("wait 1", "dump");
 		Assert.Contains("screen MainScreen", output);

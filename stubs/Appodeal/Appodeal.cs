@@ -8,28 +8,19 @@ namespace AppodealAds.Unity.Common
 {
     public interface IInterstitialAdListener
     {
-        void onInterstitialLoaded(bool isPrecache);
-        void onInterstitialFailedToLoad();
         void onInterstitialShown();
         void onInterstitialClosed();
-        void onInterstitialClicked();
-        void onInterstitialExpired();
     }
 
     public interface IRewardedVideoAdListener
     {
-        void onRewardedVideoLoaded(bool isPrecache);
-        void onRewardedVideoFailedToLoad();
         void onRewardedVideoShown();
         void onRewardedVideoFinished(double amount, string name);
         void onRewardedVideoClosed(bool finished);
-        void onRewardedVideoExpired();
     }
 
     public interface IPermissionGrantedListener
     {
-        void writeExternalStorageResponse(int result);
-        void accessCoarseLocationResponse(int result);
     }
 }
 
@@ -43,9 +34,7 @@ namespace AppodealAds.Unity.Api
 
         public enum LogLevel
         {
-            None,
-            Debug,
-            Verbose
+            Debug = 1
         }
 
         public static bool BannerVisible;

@@ -12,7 +12,6 @@ public class GoogleAnalyticsV4 : MonoBehaviour
     public readonly List<string> Hits = new List<string>();
 
     private bool dryRun;
-    private string userId;
 
     public void SetDryRun(bool dryRun)
     {
@@ -21,7 +20,6 @@ public class GoogleAnalyticsV4 : MonoBehaviour
 
     public void SetUserIDOverride(string userId)
     {
-        this.userId = userId;
     }
 
     public void LogEvent(EventHitBuilder builder)
@@ -54,7 +52,6 @@ public class EventHitBuilder
     public string Category { get; private set; }
     public string Action { get; private set; }
     public string Label { get; private set; }
-    public readonly Dictionary<int, string> CustomDimensions = new Dictionary<int, string>();
 
     public EventHitBuilder SetEventCategory(string category)
     {
@@ -76,7 +73,6 @@ public class EventHitBuilder
 
     public EventHitBuilder SetCustomDimension(int index, string value)
     {
-        CustomDimensions[index] = value;
         return this;
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Google Play Games plug-in: Authenticate signs in a local player at once; reported
-// scores (best per board) and achievements are kept in Scores and Achievements; the UI calls only log.
+// scores (best per board) are kept in Scores; achievement progress and the UI calls only log.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -27,7 +27,6 @@ namespace GooglePlayGames
         }
 
         public readonly Dictionary<string, long> Scores = new Dictionary<string, long>();
-        public readonly Dictionary<string, double> Achievements = new Dictionary<string, double>();
 
         public ILocalUser localUser => user;
 
@@ -58,12 +57,6 @@ namespace GooglePlayGames
         public void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
             Debug.Log("PlayGames: ReportProgress " + achievementID + " " + progress);
-            if (user.authenticated)
-            {
-                double old;
-                Achievements.TryGetValue(achievementID, out old);
-                Achievements[achievementID] = Math.Max(old, progress);
-            }
             callback?.Invoke(user.authenticated);
         }
 

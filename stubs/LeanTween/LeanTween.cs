@@ -1,5 +1,5 @@
 // Stand-in for the LeanTween tweening library: delayed calls, value/scale/move/alpha tweens with a few
-// eases and ping-pong loops, advanced each frame with Time.deltaTime by a hidden updater object.
+// eases and ping-pong loops, advanced each frame with Time.deltaTime by an updater object.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,33 +12,28 @@ public class LeanTween
 
     public static LTDescr delayedCall(float delayTime, Action callback)
     {
-        return Add(null, null, delayTime, null).setOnComplete(callback);
-    }
-
-    public static LTDescr delayedCall(GameObject gameObject, float delayTime, Action callback)
-    {
-        return Add(gameObject, gameObject, delayTime, null).setOnComplete(callback);
+        return Add(null, delayTime, null).setOnComplete(callback);
     }
 
     public static LTDescr value(GameObject gameObject, Action<float> callOnUpdate, float from, float to, float time)
     {
-        return Add(gameObject, gameObject, time, () => ratio => callOnUpdate(from + (to - from) * ratio));
+        return Add(gameObject, time, () => ratio => callOnUpdate(from + (to - from) * ratio));
     }
 
     public static LTDescr scale(GameObject gameObject, Vector3 to, float time)
     {
-        return Scale(gameObject.transform, gameObject, to, time);
+        return Scale(gameObject.transform, to, time);
     }
 
     public static LTDescr scale(RectTransform rectTransform, Vector3 to, float time)
     {
-        return Scale(rectTransform, rectTransform.gameObject, to, time);
+        return Scale(rectTransform, to, time);
     }
 
     public static LTDescr moveLocal(GameObject gameObject, Vector3 to, float time)
     {
         var transform = gameObject.transform;
-        return Add(transform, gameObject, time, () =>
+        return Add(transform, time, () =>
         {
             var from = transform.localPosition;
             return ratio => transform.localPosition = from + (to - from) * ratio;
@@ -47,7 +42,7 @@ public class LeanTween
 
     public static LTDescr alphaCanvas(CanvasGroup canvasGroup, float to, float time)
     {
-        return Add(canvasGroup, canvasGroup.gameObject, time, () =>
+        return Add(canvasGroup, time, () =>
         {
             var from = canvasGroup.alpha;
             return ratio => canvasGroup.alpha = from + (to - from) * ratio;
@@ -59,30 +54,24 @@ public class LeanTween
         tweens.RemoveAll(tween => tween.uniqueId == uniqueId);
     }
 
-    public static void cancel(GameObject gameObject)
+    private static LTDescr Scale(Transform transform, Vector3 to, float time)
     {
-        tweens.RemoveAll(tween => !ReferenceEquals(tween.owner, null) && ReferenceEquals(tween.owner, gameObject));
-    }
-
-    private static LTDescr Scale(Transform transform, GameObject gameObject, Vector3 to, float time)
-    {
-        return Add(transform, gameObject, time, () =>
+        return Add(transform, time, () =>
         {
             var from = transform.localScale;
             return ratio => transform.localScale = from + (to - from) * ratio;
         });
     }
 
-    private static LTDescr Add(UnityEngine.Object target, GameObject owner, float time, Func<Action<float>> start)
+    private static LTDescr Add(UnityEngine.Object target, float time, Func<Action<float>> start)
     {
         if (updater == null)
         {
             tweens.Clear();
             var updaterObject = new GameObject("~LeanTween");
-            updaterObject.hideFlags = HideFlags.HideAndDontSave;
             updater = updaterObject.AddComponent<LeanTweenUpdater>();
         }
-        var tween = new LTDescr(++lastId, target, owner, time, start);
+        var tween = new LTDescr(++lastId, target, time, start);
         tweens.Add(tween);
         return tween;
     }
@@ -126,7 +115,6 @@ public class LTDescr
 {
     internal readonly UnityEngine.Object target;
     internal readonly bool hasTarget;
-    internal readonly GameObject owner;
     internal Action onComplete;
     private readonly float time;
     private readonly Func<Action<float>> start;
@@ -135,12 +123,11 @@ public class LTDescr
     private int pingPongLoops;
     private float passed;
 
-    internal LTDescr(int id, UnityEngine.Object target, GameObject owner, float time, Func<Action<float>> start)
+    internal LTDescr(int id, UnityEngine.Object target, float time, Func<Action<float>> start)
     {
         uniqueId = id;
         this.target = target;
         hasTarget = !ReferenceEquals(target, null);
-        this.owner = owner;
         this.time = time;
         this.start = start;
     }
@@ -162,12 +149,6 @@ public class LTDescr
     public LTDescr setEaseOutQuad()
     {
         ease = t => t * (2f - t);
-        return this;
-    }
-
-    public LTDescr setEaseInOutQuad()
-    {
-        ease = t => t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
         return this;
     }
 

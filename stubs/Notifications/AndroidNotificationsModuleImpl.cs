@@ -10,7 +10,6 @@ namespace BraviNor.PlatformUtils
     {
         public class ScheduledNotification
         {
-            public int Id;
             public DateTime FireTime;
             public string Title;
             public string Text;
@@ -27,7 +26,6 @@ namespace BraviNor.PlatformUtils
         {
             var notification = new ScheduledNotification
             {
-                Id = notificationId,
                 FireTime = DateTime.Now.AddSeconds(delay),
                 Title = title,
                 Text = message

@@ -23,40 +23,29 @@ namespace UnityEngine.Purchasing
 {
     public enum ProductType
     {
-        Consumable,
-        NonConsumable,
-        Subscription
+        NonConsumable = 1,
+        Subscription = 2
     }
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable,
-        ExistingPurchasePending,
-        ProductUnavailable,
-        SignatureInvalid,
-        UserCancelled,
-        PaymentDeclined,
-        DuplicateTransaction,
-        Unknown
+        UserCancelled = 4,
+        PaymentDeclined = 5,
+        Unknown = 7
     }
 
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable,
-        NoProductsAvailable,
-        AppNotKnown
     }
 
     public enum PurchaseProcessingResult
     {
-        Complete,
-        Pending
+        Complete
     }
 
     public interface IStoreListener
     {
         void OnInitialized(IStoreController controller, IExtensionProvider extensions);
-        void OnInitializeFailed(InitializationFailureReason error);
         PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
         void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason);
     }
@@ -172,10 +161,10 @@ namespace UnityEngine.Purchasing
 
     public class ProductMetadata
     {
-        public string localizedPriceString { get; internal set; } = string.Empty;
-        public string localizedTitle { get; internal set; } = string.Empty;
-        public string isoCurrencyCode { get; internal set; } = string.Empty;
-        public decimal localizedPrice { get; internal set; }
+        public string localizedPriceString { get; } = string.Empty;
+        public string localizedTitle { get; } = string.Empty;
+        public string isoCurrencyCode { get; } = string.Empty;
+        public decimal localizedPrice { get; }
     }
 
     public class Product
@@ -187,7 +176,7 @@ namespace UnityEngine.Purchasing
 
         public ProductDefinition definition { get; }
         public ProductMetadata metadata { get; } = new ProductMetadata();
-        public bool availableToPurchase { get; internal set; } = true;
+        public bool availableToPurchase { get; } = true;
         public string receipt { get; internal set; }
         public string transactionID { get; internal set; }
         public bool hasReceipt => !string.IsNullOrEmpty(receipt);

@@ -11,23 +11,19 @@ namespace UnityEngine.Purchasing.Security
 {
     public enum GooglePurchaseState
     {
-        Purchased = 0,
-        Cancelled = 1,
-        Refunded = 2
+        Purchased = 0
     }
 
     public class GooglePlayReceipt
     {
-        public GooglePlayReceipt(string productID, string transactionID, DateTime purchaseDate, GooglePurchaseState purchaseState)
+        public GooglePlayReceipt(string productID, DateTime purchaseDate, GooglePurchaseState purchaseState)
         {
             this.productID = productID;
-            this.transactionID = transactionID;
             this.purchaseDate = purchaseDate;
             this.purchaseState = purchaseState;
         }
 
         public string productID { get; }
-        public string transactionID { get; }
         public DateTime purchaseDate { get; }
         public GooglePurchaseState purchaseState { get; }
     }
@@ -69,7 +65,6 @@ namespace UnityEngine.Purchasing
                     var data = purchase.RootElement;
                     var receipt = new GooglePlayReceipt(
                         data.GetProperty("productId").GetString(),
-                        data.GetProperty("orderId").GetString(),
                         DateTimeOffset.FromUnixTimeMilliseconds(data.GetProperty("purchaseTime").GetInt64()).UtcDateTime,
                         (GooglePurchaseState)data.GetProperty("purchaseState").GetInt32());
                     var period = sku.RootElement.GetProperty("subscriptionPeriod").GetString();

@@ -13,14 +13,10 @@ namespace SmartLocalization
     public class SmartCultureInfo
     {
         public string languageCode;
-        public string englishName;
-        public string nativeName;
 
-        public SmartCultureInfo(string languageCode, string englishName, string nativeName)
+        public SmartCultureInfo(string languageCode)
         {
             this.languageCode = languageCode;
-            this.englishName = englishName;
-            this.nativeName = nativeName;
         }
     }
 
@@ -33,8 +29,6 @@ namespace SmartLocalization
         {
             get { return instance ?? (instance = new LanguageManager()); }
         }
-
-        public event ChangeLanguageEventHandler OnChangeLanguage;
 
         private LanguageManager()
         {
@@ -64,14 +58,12 @@ namespace SmartLocalization
             {
                 return null;
             }
-            var language = CultureInfo.GetCultureInfo(code);
-            return new SmartCultureInfo(code, language.EnglishName, language.NativeName);
+            return new SmartCultureInfo(code);
         }
 
         public void ChangeLanguage(SmartCultureInfo cultureInfo)
         {
             texts = Load(cultureInfo.languageCode);
-            OnChangeLanguage?.Invoke(this);
         }
 
         private static Dictionary<string, string> Load(string languageCode)

@@ -31,14 +31,6 @@ namespace UnityEngine
 
         internal static int RootIndex(GameObject go) => IndexOfRef(Roots, go);
 
-        internal static void SetRootIndex(GameObject go, int index)
-        {
-            if (RemoveRef(Roots, go))
-            {
-                Roots.Insert(Mathf.Clamp(index, 0, Roots.Count), go);
-            }
-        }
-
         // List lookups by reference: Object.Equals treats every destroyed object as equal to null.
         internal static int IndexOfRef<T>(List<T> list, T item) where T : class
         {
@@ -194,7 +186,7 @@ namespace UnityEngine
             }
         }
 
-        // One frame: Time, Input, pending Starts, Update, coroutines and Invokes, LateUpdate, deferred Destroy.
+        // One frame: Time, Input, pending Starts, Update, coroutines, LateUpdate, deferred Destroy.
         internal static void Frame(float deltaTime)
         {
             Time.Advance(deltaTime);
@@ -429,7 +421,6 @@ namespace UnityEngine
                         if (component is MonoBehaviour behaviour)
                         {
                             Scheduler.StopAll(behaviour);
-                            Scheduler.CancelInvoke(behaviour, null);
                         }
                     }
                     o.m_Destroyed = true;
@@ -457,7 +448,6 @@ namespace UnityEngine
                         Call(behaviour, "OnDestroy");
                     }
                     Scheduler.StopAll(behaviour);
-                    Scheduler.CancelInvoke(behaviour, null);
                 }
                 c.m_Destroyed = true;
                 RemoveRef(c.m_GameObject.m_Components, c);

@@ -16,36 +16,17 @@ namespace UnityEngine.Events
         public int GetPersistentEventCount() => m_Calls.Count;
         public Object GetPersistentTarget(int index) => m_Calls[index].Target as Object;
         public string GetPersistentMethodName(int index) => m_Calls[index].Method.Name;
-        public void RemoveAllListeners() => m_Calls.Clear();
     }
 
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => m_Calls.Add(call);
-        public void RemoveListener(UnityAction call) => m_Calls.Remove(call);
-
-        public void Invoke()
-        {
-            foreach (UnityAction call in m_Calls.ToArray())
-            {
-                call();
-            }
-        }
     }
 
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => m_Calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => m_Calls.Remove(call);
-
-        public void Invoke(T0 arg0)
-        {
-            foreach (UnityAction<T0> call in m_Calls.ToArray())
-            {
-                call(arg0);
-            }
-        }
     }
 }

@@ -11,20 +11,8 @@ namespace UnityEngine
         internal bool m_ActiveSelf = true;
         internal bool m_IsSceneRoot;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, true)
         {
-        }
-
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (var type in components)
-            {
-                AddComponent(type);
-            }
         }
 
         internal GameObject(string name, bool sceneRoot)
@@ -41,7 +29,6 @@ namespace UnityEngine
         public Transform transform => m_Transform;
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
         public bool activeSelf => m_ActiveSelf;
 
         public bool activeInHierarchy
@@ -68,8 +55,6 @@ namespace UnityEngine
             m_ActiveSelf = value;
             Engine.Refresh(this);
         }
-
-        public bool CompareTag(string tag) => this.tag == tag;
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
@@ -113,43 +98,6 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            var result = new List<Component>();
-            foreach (var component in m_Components)
-            {
-                if (type.IsInstanceOfType(component))
-                {
-                    result.Add(component);
-                }
-            }
-            return result.ToArray();
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive = false) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-        {
-            if (!includeInactive && !activeInHierarchy)
-            {
-                return null;
-            }
-            var own = GetComponent(type);
-            if (own != null)
-            {
-                return own;
-            }
-            foreach (var child in m_Transform.m_Children)
-            {
-                var found = child.m_GameObject.GetComponentInChildren(type, includeInactive);
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return null;
-        }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var result = new List<T>();
@@ -174,35 +122,6 @@ namespace UnityEngine
                 if (includeInactive || child.m_GameObject.m_ActiveSelf)
                 {
                     CollectInChildren(child.m_GameObject, includeInactive, result);
-                }
-            }
-        }
-
-        public T GetComponentInParent<T>(bool includeInactive = false) => (T)(object)GetComponentInParent(typeof(T), includeInactive);
-
-        public Component GetComponentInParent(Type type, bool includeInactive = false)
-        {
-            for (var t = (Transform)m_Transform; t is not null; t = t.m_Parent)
-            {
-                if (includeInactive || t.m_GameObject.activeInHierarchy)
-                {
-                    var found = t.m_GameObject.GetComponent(type);
-                    if (found != null)
-                    {
-                        return found;
-                    }
-                }
-            }
-            return null;
-        }
-
-        public void SendMessage(string methodName, object value = null)
-        {
-            foreach (var component in m_Components.ToArray())
-            {
-                if (component is MonoBehaviour behaviour && !behaviour.m_Destroyed)
-                {
-                    Engine.SendMessage(behaviour, methodName, value);
                 }
             }
         }

@@ -8,20 +8,6 @@ using UnityEngine.Events;
 
 namespace UnityEngine
 {
-    [Flags]
-    public enum HideFlags
-    {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
-        HideAndDontSave = 61
-    }
-
     public class Object
     {
         private static int s_NextInstanceId;
@@ -32,8 +18,6 @@ namespace UnityEngine
 
         internal static int NewInstanceId() => ++s_NextInstanceId;
 
-        public HideFlags hideFlags { get; set; }
-
         public string name
         {
             get => GetName();
@@ -42,8 +26,6 @@ namespace UnityEngine
 
         internal virtual string GetName() => m_Name;
         internal virtual void SetName(string value) => m_Name = value;
-
-        public int GetInstanceID() => m_InstanceId;
 
         public override string ToString() => name + " (" + GetType().FullName + ")";
         public override bool Equals(object other) => other is Object o ? this == o : other == null && IsNull(this);
@@ -67,46 +49,18 @@ namespace UnityEngine
         public static implicit operator bool(Object exists) => !IsNull(exists);
 
         public static void Destroy(Object obj, float t = 0f) => Engine.ScheduleDestroy(obj, t);
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets = false) => Engine.DestroyNow(obj);
-        public static void DontDestroyOnLoad(Object target) { }
 
-        public static Object Instantiate(Object original) => Cloner.Instantiate(original, null, false, false, default, default);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, parent, false, false, default, default);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Cloner.Instantiate(original, parent, instantiateInWorldSpace, false, default, default);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Instantiate(original, null, false, true, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Cloner.Instantiate(original, parent, false, true, position, rotation);
-        public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
+        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent);
 
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T), false);
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)FindObjectOfType(typeof(T), includeInactive);
-        public static Object FindObjectOfType(Type type) => FindObjectOfType(type, false);
-
-        public static Object FindObjectOfType(Type type, bool includeInactive)
+        public static T FindObjectOfType<T>() where T : Object
         {
-            foreach (var found in Engine.FindAll(type, includeInactive))
+            foreach (var found in Engine.FindAll(typeof(T), false))
             {
-                return found;
+                return (T)found;
             }
             return null;
         }
-
-        public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
-
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
-        {
-            var result = new List<T>();
-            foreach (var found in Engine.FindAll(typeof(T), includeInactive))
-            {
-                result.Add((T)found);
-            }
-            return result.ToArray();
-        }
-
-        public static Object[] FindObjectsOfType(Type type) => new List<Object>(Engine.FindAll(type, false)).ToArray();
     }
 
     // Instantiate: copies a GameObject hierarchy with its components, remapping references into the copy.
@@ -114,7 +68,7 @@ namespace UnityEngine
     {
         private const int MaxDepth = 10;
 
-        public static Object Instantiate(Object original, Transform parent, bool worldStays, bool setPose, Vector3 position, Quaternion rotation)
+        public static Object Instantiate(Object original, Transform parent)
         {
             if (Object.IsNull(original))
             {
@@ -131,27 +85,7 @@ namespace UnityEngine
                 {
                     CopyFields(source, copy, map, 0);
                 }
-                var transform = root.m_Transform;
-                if (parent is not null && worldStays)
-                {
-                    var src = sourceGo.m_Transform;
-                    transform.m_LocalPosition = src.position;
-                    transform.m_LocalRotation = src.rotation;
-                    transform.m_LocalScale = src.lossyScale;
-                    transform.Attach(parent);
-                    transform.position = src.position;
-                    transform.rotation = src.rotation;
-                    transform.SetLossyScale(src.lossyScale);
-                }
-                else
-                {
-                    transform.Attach(parent);
-                }
-                if (setPose)
-                {
-                    transform.position = position;
-                    transform.rotation = rotation;
-                }
+                root.m_Transform.Attach(parent);
                 Engine.Refresh(root);
                 return original is GameObject ? root : (Object)map[original];
             }
@@ -172,7 +106,6 @@ namespace UnityEngine
             var copy = new GameObject(source.name, false);
             copy.m_ActiveSelf = source.m_ActiveSelf;
             copy.tag = source.tag;
-            copy.layer = source.layer;
             map[source] = copy;
             var st = source.m_Transform;
             var ct = copy.m_Transform;
@@ -182,8 +115,6 @@ namespace UnityEngine
             ct.m_LocalScale = st.m_LocalScale;
             ct.m_SizeDelta = st.m_SizeDelta;
             ct.m_Pivot = st.m_Pivot;
-            ct.m_AnchorMin = st.m_AnchorMin;
-            ct.m_AnchorMax = st.m_AnchorMax;
             if (parent is not null)
             {
                 ct.m_Parent = parent;

@@ -114,11 +114,5 @@ namespace UnityEngine
                 Save();
             }
         }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
     }
 }

@@ -16,11 +16,7 @@ namespace UnityEngine
         {
         }
 
-        public Transform parent
-        {
-            get => m_Parent;
-            set => SetParent(value, true);
-        }
+        public Transform parent => m_Parent;
 
         public Transform root
         {
@@ -34,9 +30,6 @@ namespace UnityEngine
                 return t;
             }
         }
-
-        public int childCount => m_Children.Count;
-        public Transform GetChild(int index) => m_Children[index];
 
         public Vector3 localPosition
         {
@@ -56,12 +49,6 @@ namespace UnityEngine
             set => m_LocalScale = value;
         }
 
-        public Vector3 localEulerAngles
-        {
-            get => m_LocalRotation.eulerAngles;
-            set => m_LocalRotation = Quaternion.Euler(value);
-        }
-
         public Vector3 position
         {
             get => m_Parent is null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition);
@@ -74,17 +61,7 @@ namespace UnityEngine
             set => m_LocalRotation = m_Parent is null ? value : Quaternion.Inverse(m_Parent.rotation) * value;
         }
 
-        public Vector3 eulerAngles
-        {
-            get => rotation.eulerAngles;
-            set => rotation = Quaternion.Euler(value);
-        }
-
         public Vector3 lossyScale => m_Parent is null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
-
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 forward => rotation * Vector3.forward;
 
         public Vector3 TransformPoint(Vector3 position)
         {
@@ -92,25 +69,11 @@ namespace UnityEngine
             return m_Parent is null ? p : m_Parent.TransformPoint(p);
         }
 
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
-
         public Vector3 InverseTransformPoint(Vector3 position)
         {
             var p = m_Parent is null ? position : m_Parent.InverseTransformPoint(position);
             return DivideScale(Quaternion.Inverse(m_LocalRotation) * (p - m_LocalPosition), m_LocalScale);
         }
-
-        public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
-
-        public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-        public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
-
-        public void Rotate(Vector3 eulers) => m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers);
-        public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle));
-        public void Translate(Vector3 translation) => position += TransformDirection(translation);
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-
-        public void SetParent(Transform parent) => SetParent(parent, true);
 
         public void SetParent(Transform parent, bool worldPositionStays)
         {
@@ -178,64 +141,6 @@ namespace UnityEngine
 
         public int GetSiblingIndex() => m_Parent is not null ? Engine.IndexOfRef(m_Parent.m_Children, this) : Engine.RootIndex(m_GameObject);
 
-        public void SetSiblingIndex(int index)
-        {
-            if (m_Parent is null)
-            {
-                Engine.SetRootIndex(m_GameObject, index);
-                return;
-            }
-            var siblings = m_Parent.m_Children;
-            Engine.RemoveRef(siblings, this);
-            siblings.Insert(Mathf.Clamp(index, 0, siblings.Count), this);
-        }
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void DetachChildren()
-        {
-            foreach (var child in m_Children.ToArray())
-            {
-                child.SetParent(null, true);
-            }
-        }
-
-        public Transform Find(string n)
-        {
-            var current = this;
-            foreach (var part in n.Split('/'))
-            {
-                Transform next = null;
-                foreach (var child in current.m_Children)
-                {
-                    if (child.name == part)
-                    {
-                        next = child;
-                        break;
-                    }
-                }
-                if (next == null)
-                {
-                    return null;
-                }
-                current = next;
-            }
-            return current;
-        }
-
-        public bool IsChildOf(Transform parent)
-        {
-            for (var t = this; t is not null; t = t.m_Parent)
-            {
-                if (t == parent)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         public IEnumerator GetEnumerator()
         {
             for (var i = 0; i < m_Children.Count; i++)
@@ -247,8 +152,6 @@ namespace UnityEngine
         // RectTransform data lives here so every transform can be a RectTransform.
         internal Vector2 m_SizeDelta = new Vector2(100f, 100f);
         internal Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
-        internal Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
-        internal Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
     }
 
     public sealed class RectTransform : Transform
@@ -257,30 +160,6 @@ namespace UnityEngine
         {
             get => m_SizeDelta;
             set => m_SizeDelta = value;
-        }
-
-        public Vector2 anchoredPosition
-        {
-            get => new Vector2(m_LocalPosition.x, m_LocalPosition.y);
-            set => m_LocalPosition = new Vector3(value.x, value.y, m_LocalPosition.z);
-        }
-
-        public Vector2 pivot
-        {
-            get => m_Pivot;
-            set => m_Pivot = value;
-        }
-
-        public Vector2 anchorMin
-        {
-            get => m_AnchorMin;
-            set => m_AnchorMin = value;
-        }
-
-        public Vector2 anchorMax
-        {
-            get => m_AnchorMax;
-            set => m_AnchorMax = value;
         }
 
         public Rect rect => new Rect(-m_Pivot.x * m_SizeDelta.x, -m_Pivot.y * m_SizeDelta.y, m_SizeDelta.x, m_SizeDelta.y);

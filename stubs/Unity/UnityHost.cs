@@ -17,7 +17,7 @@ namespace UnityEngine
         // One frame: Time advances; pending Start()s; Update(); coroutines; LateUpdate(); deferred Destroy; input cleared.
         public static void Step(float deltaTime) => Engine.Frame(deltaTime);
 
-        // Next frame: Input.touchCount 1, touches[0].phase Began (and mouse button 0 down).
+        // Next frame: Input.touchCount 1, touches[0].phase Began.
         public static void Tap() => Input.QueueTap();
 
         // Next frame: Input.GetKeyDown(key) true.

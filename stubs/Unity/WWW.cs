@@ -19,13 +19,8 @@ namespace UnityEngine
         private string m_Error;
         private Texture2D m_Texture;
 
-        public WWW(string url) : this(url, null, null)
-        {
-        }
-
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
-            this.url = url;
             if (Application.internetReachability == NetworkReachability.NotReachable)
             {
                 m_Error = "offline";
@@ -49,10 +44,8 @@ namespace UnityEngine
             m_Task = Send(url, postData, headers);
         }
 
-        public string url { get; }
         public bool isDone => m_Task.IsCompleted;
         public override bool keepWaiting => !isDone;
-        public float progress => isDone ? 1f : 0f;
         public string error => isDone ? m_Error : null;
         public byte[] bytes => isDone && m_Bytes != null ? m_Bytes : new byte[0];
         public string text => Encoding.UTF8.GetString(bytes);
