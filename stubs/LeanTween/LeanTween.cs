@@ -114,7 +114,6 @@ internal class LeanTweenUpdater : MonoBehaviour
 public class LTDescr
 {
     internal readonly UnityEngine.Object target;
-    internal readonly bool hasTarget;
     internal Action onComplete;
     private readonly float time;
     private readonly Func<Action<float>> start;
@@ -127,12 +126,14 @@ public class LTDescr
     {
         uniqueId = id;
         this.target = target;
-        hasTarget = !ReferenceEquals(target, null);
         this.time = time;
         this.start = start;
     }
 
     public int uniqueId { get; }
+
+    // A tween made for an object ends when the object is destroyed.
+    internal bool hasTarget => !ReferenceEquals(target, null);
 
     public LTDescr setOnComplete(Action onComplete)
     {

@@ -57,7 +57,7 @@ namespace UnityEngine
         {
             if (!m_GameObject.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+                Debug.LogError("StartCoroutine on the inactive object " + name);
                 return null;
             }
             return Scheduler.Start(this, routine);

@@ -124,7 +124,7 @@ namespace UnityEngine
         {
             get
             {
-                foreach (var found in Engine.FindAll(typeof(Camera), false))
+                foreach (var found in Engine.FindAll(typeof(Camera)))
                 {
                     if (((Camera)found).enabled)
                     {

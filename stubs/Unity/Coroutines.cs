@@ -1,4 +1,5 @@
-// Stand-in for Unity's coroutines: Coroutine, CustomYieldInstruction and their scheduler.
+// Stand-in for Unity's coroutines: Coroutine, CustomYieldInstruction and their scheduler. A routine
+// resumes the next frame, or once the CustomYieldInstruction it yielded stops waiting.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,11 +9,10 @@ namespace UnityEngine
     public sealed class Coroutine
     {
         internal MonoBehaviour m_Owner;
-        internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
+        internal IEnumerator m_Routine;
         internal bool m_Done;
         internal int m_ResumeFrame;
         internal CustomYieldInstruction m_WaitFor;
-        internal Coroutine m_WaitForCoroutine;
 
         internal Coroutine()
         {
@@ -30,8 +30,7 @@ namespace UnityEngine
 
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
-            var coroutine = new Coroutine { m_Owner = owner };
-            coroutine.m_Stack.Push(routine);
+            var coroutine = new Coroutine { m_Owner = owner, m_Routine = routine };
             s_Coroutines.Add(coroutine);
             Advance(coroutine);
             return coroutine;
@@ -39,65 +38,29 @@ namespace UnityEngine
 
         private static void Advance(Coroutine coroutine)
         {
-            while (!coroutine.m_Done)
+            bool moved;
+            try
             {
-                var top = coroutine.m_Stack.Peek();
-                bool moved;
-                try
-                {
-                    moved = top.MoveNext();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                    coroutine.m_Done = true;
-                    return;
-                }
-                if (coroutine.m_Done)
-                {
-                    return;
-                }
-                if (!moved)
-                {
-                    coroutine.m_Stack.Pop();
-                    if (coroutine.m_Stack.Count == 0)
-                    {
-                        coroutine.m_Done = true;
-                    }
-                    continue;
-                }
-                var current = top.Current;
-                coroutine.m_ResumeFrame = Time.frameCount + 1;
-                coroutine.m_WaitFor = null;
-                coroutine.m_WaitForCoroutine = null;
-                switch (current)
-                {
-                    case CustomYieldInstruction custom:
-                        coroutine.m_WaitFor = custom;
-                        return;
-                    case IEnumerator nested:
-                        coroutine.m_Stack.Push(nested);
-                        continue;
-                    case Coroutine other:
-                        coroutine.m_WaitForCoroutine = other;
-                        return;
-                    default:
-                        return;
-                }
+                moved = coroutine.m_Routine.MoveNext();
             }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                coroutine.m_Done = true;
+                return;
+            }
+            if (!moved)
+            {
+                coroutine.m_Done = true;
+                return;
+            }
+            coroutine.m_ResumeFrame = Time.frameCount + 1;
+            coroutine.m_WaitFor = coroutine.m_Routine.Current as CustomYieldInstruction;
         }
 
         private static bool Ready(Coroutine coroutine)
         {
-            if (Time.frameCount < coroutine.m_ResumeFrame)
-            {
-                return false;
-            }
-            if (coroutine.m_WaitForCoroutine != null && !coroutine.m_WaitForCoroutine.m_Done)
-            {
-                return false;
-            }
-            return coroutine.m_WaitFor == null || !coroutine.m_WaitFor.keepWaiting;
+            return Time.frameCount >= coroutine.m_ResumeFrame && (coroutine.m_WaitFor == null || !coroutine.m_WaitFor.keepWaiting);
         }
 
         internal static void Tick()

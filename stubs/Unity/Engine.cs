@@ -1,6 +1,5 @@
 // Stand-in for Unity's player loop: scene roots, the lifecycle messages, frames and deferred destruction.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -12,7 +11,7 @@ namespace UnityEngine
         internal static bool Loading;
 
         private static readonly List<MonoBehaviour> s_PendingStarts = new List<MonoBehaviour>();
-        private static readonly List<(Object target, float time)> s_PendingDestroys = new List<(Object, float)>();
+        private static readonly List<Object> s_PendingDestroys = new List<Object>();
         private static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
 
         internal static void AddRoot(GameObject go)
@@ -64,18 +63,19 @@ namespace UnityEngine
             return root.m_IsSceneRoot;
         }
 
-        // All scene objects in hierarchy order: roots in creation order, depth first.
-        internal static List<GameObject> SceneObjects(bool includeInactive)
+        // Active scene objects in hierarchy order: roots in creation order, depth first.
+        private static List<GameObject> SceneObjects()
         {
             var result = new List<GameObject>();
             foreach (var root in Roots.ToArray())
             {
-                Collect(root.m_Transform, includeInactive, result);
+                Collect(root.m_Transform, false, result);
             }
             return result;
         }
 
-        private static void Collect(Transform t, bool includeInactive, List<GameObject> result)
+        // An object and its children, depth first; inactive ones (and their children) only when includeInactive.
+        internal static void Collect(Transform t, bool includeInactive, List<GameObject> result)
         {
             var go = t.m_GameObject;
             if (!includeInactive && !go.m_ActiveSelf)
@@ -89,9 +89,10 @@ namespace UnityEngine
             }
         }
 
-        internal static IEnumerable<Object> FindAll(Type type, bool includeInactive)
+        // Active scene objects and their components of the type.
+        internal static IEnumerable<Object> FindAll(Type type)
         {
-            foreach (var go in SceneObjects(includeInactive))
+            foreach (var go in SceneObjects())
             {
                 if (type.IsInstanceOfType(go))
                 {
@@ -163,10 +164,9 @@ namespace UnityEngine
                 }
                 Call(behaviour, "OnEnable");
             }
-            else if (!shouldBeEnabled && behaviour.m_EnableCalled)
+            else if (!shouldBeEnabled)
             {
-                behaviour.m_EnableCalled = false;
-                Call(behaviour, "OnDisable");
+                Disable(behaviour);
             }
             if (!go.activeInHierarchy)
             {
@@ -192,21 +192,9 @@ namespace UnityEngine
             Time.Advance(deltaTime);
             Input.BeginFrame();
             RunPendingStarts();
-            foreach (var behaviour in Listeners("Update"))
-            {
-                if (!behaviour.m_Destroyed && behaviour.m_EnableCalled && behaviour.m_Started)
-                {
-                    Call(behaviour, "Update");
-                }
-            }
+            SendEveryFrame("Update");
             Scheduler.Tick();
-            foreach (var behaviour in Listeners("LateUpdate"))
-            {
-                if (!behaviour.m_Destroyed && behaviour.m_EnableCalled && behaviour.m_Started)
-                {
-                    Call(behaviour, "LateUpdate");
-                }
-            }
+            SendEveryFrame("LateUpdate");
             ProcessDestroys();
             Input.EndFrame();
         }
@@ -229,20 +217,27 @@ namespace UnityEngine
             }
         }
 
-        private static List<MonoBehaviour> Listeners(string message)
+        // Update or LateUpdate: every started, enabled behaviour of the active scene objects that declares it.
+        private static void SendEveryFrame(string message)
         {
-            var result = new List<MonoBehaviour>();
-            foreach (var go in SceneObjects(false))
+            var listeners = new List<MonoBehaviour>();
+            foreach (var go in SceneObjects())
             {
                 foreach (var component in go.m_Components)
                 {
                     if (component is MonoBehaviour behaviour && FindMethod(behaviour.GetType(), message, 0) != null)
                     {
-                        result.Add(behaviour);
+                        listeners.Add(behaviour);
                     }
                 }
             }
-            return result;
+            foreach (var behaviour in listeners)
+            {
+                if (!behaviour.m_Destroyed && behaviour.m_EnableCalled && behaviour.m_Started)
+                {
+                    Call(behaviour, message);
+                }
+            }
         }
 
         // The message method: declared in the most derived class that has it (any access), never in the engine's own classes.
@@ -281,103 +276,75 @@ namespace UnityEngine
             }
         }
 
-        internal static void Invoke(MonoBehaviour behaviour, MethodInfo method, object[] args)
+        private static void Invoke(MonoBehaviour behaviour, MethodInfo method, object[] args)
         {
-            object result;
             try
             {
-                result = method.Invoke(behaviour, BindingFlags.DoNotWrapExceptions, null, args, null);
+                method.Invoke(behaviour, BindingFlags.DoNotWrapExceptions, null, args, null);
             }
             catch (Exception e)
             {
                 Debug.LogException(e);
-                return;
-            }
-            if (result is IEnumerator routine && !behaviour.m_Destroyed)
-            {
-                behaviour.StartCoroutine(routine);
             }
         }
 
-        internal static bool SendMessage(MonoBehaviour behaviour, string methodName, object value)
-        {
-            var type = behaviour.GetType();
-            MethodInfo method;
-            object[] args;
-            if (value != null)
-            {
-                method = FindMethod(type, methodName, 1);
-                args = new[] { value };
-                if (method == null)
-                {
-                    method = FindMethod(type, methodName, 0);
-                    args = null;
-                }
-            }
-            else
-            {
-                method = FindMethod(type, methodName, 0);
-                args = null;
-                if (method == null)
-                {
-                    method = FindMethod(type, methodName, 1);
-                    args = method == null ? null : new[] { DefaultOf(method.GetParameters()[0].ParameterType) };
-                }
-            }
-            if (method == null)
-            {
-                return false;
-            }
-            Invoke(behaviour, method, args);
-            return true;
-        }
-
-        private static object DefaultOf(Type type) => type.IsValueType ? Activator.CreateInstance(type) : null;
-
+        // The method with one parameter when a value is sent, else the one without.
         internal static void SendMessageToAll(string methodName, object value)
         {
-            foreach (var go in SceneObjects(false))
+            var args = value == null ? null : new[] { value };
+            foreach (var go in SceneObjects())
             {
                 foreach (var component in go.m_Components.ToArray())
                 {
                     if (component is MonoBehaviour behaviour && !behaviour.m_Destroyed && go.activeInHierarchy)
                     {
-                        SendMessage(behaviour, methodName, value);
+                        var method = FindMethod(behaviour.GetType(), methodName, args == null ? 0 : 1);
+                        if (method != null)
+                        {
+                            Invoke(behaviour, method, args);
+                        }
                     }
                 }
             }
         }
 
-        internal static void ScheduleDestroy(Object target, float delay)
+        internal static void ScheduleDestroy(Object target)
         {
             if (!Object.IsNull(target))
             {
-                s_PendingDestroys.Add((target, Time.time + delay));
+                s_PendingDestroys.Add(target);
             }
         }
 
+        // Destroys requested by OnDisable/OnDestroy of this frame's destroys are done in a further pass.
         private static void ProcessDestroys()
         {
-            for (var pass = 0; pass < 100; pass++)
+            for (var pass = 0; pass < 100 && s_PendingDestroys.Count > 0; pass++)
             {
-                var due = new List<Object>();
-                for (var i = 0; i < s_PendingDestroys.Count; i++)
-                {
-                    if (s_PendingDestroys[i].time <= Time.time)
-                    {
-                        due.Add(s_PendingDestroys[i].target);
-                        s_PendingDestroys.RemoveAt(i);
-                        i--;
-                    }
-                }
-                if (due.Count == 0)
-                {
-                    return;
-                }
+                var due = s_PendingDestroys.ToArray();
+                s_PendingDestroys.Clear();
                 foreach (var target in due)
                 {
                     DestroyNow(target);
                 }
+            }
+        }
+
+        private static void Disable(MonoBehaviour behaviour)
+        {
+            if (behaviour.m_EnableCalled)
+            {
+                behaviour.m_EnableCalled = false;
+                Call(behaviour, "OnDisable");
+            }
+        }
+
+        private static void CallOnDestroy(MonoBehaviour behaviour)
+        {
+            if (behaviour.m_Awoken && !behaviour.m_DestroyCalled)
+            {
+                behaviour.m_DestroyCalled = true;
+                Call(behaviour, "OnDestroy");
             }
         }
 
@@ -395,10 +362,9 @@ namespace UnityEngine
                 {
                     foreach (var component in o.m_Components.ToArray())
                     {
-                        if (component is MonoBehaviour behaviour && behaviour.m_EnableCalled)
+                        if (component is MonoBehaviour behaviour)
                         {
-                            behaviour.m_EnableCalled = false;
-                            Call(behaviour, "OnDisable");
+                            Disable(behaviour);
                         }
                     }
                 }
@@ -406,10 +372,9 @@ namespace UnityEngine
                 {
                     foreach (var component in o.m_Components.ToArray())
                     {
-                        if (component is MonoBehaviour behaviour && behaviour.m_Awoken && !behaviour.m_DestroyCalled)
+                        if (component is MonoBehaviour behaviour)
                         {
-                            behaviour.m_DestroyCalled = true;
-                            Call(behaviour, "OnDestroy");
+                            CallOnDestroy(behaviour);
                         }
                     }
                 }
@@ -437,16 +402,8 @@ namespace UnityEngine
             {
                 if (c is MonoBehaviour behaviour)
                 {
-                    if (behaviour.m_EnableCalled)
-                    {
-                        behaviour.m_EnableCalled = false;
-                        Call(behaviour, "OnDisable");
-                    }
-                    if (behaviour.m_Awoken && !behaviour.m_DestroyCalled)
-                    {
-                        behaviour.m_DestroyCalled = true;
-                        Call(behaviour, "OnDestroy");
-                    }
+                    Disable(behaviour);
+                    CallOnDestroy(behaviour);
                     Scheduler.StopAll(behaviour);
                 }
                 c.m_Destroyed = true;

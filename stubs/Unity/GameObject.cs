@@ -103,27 +103,14 @@ namespace UnityEngine
             var result = new List<T>();
             if (includeInactive || activeInHierarchy)
             {
-                CollectInChildren(this, includeInactive, result);
+                var objects = new List<GameObject>();
+                Engine.Collect(m_Transform, includeInactive, objects);
+                foreach (var go in objects)
+                {
+                    result.AddRange(go.GetComponents<T>());
+                }
             }
             return result.ToArray();
-        }
-
-        private static void CollectInChildren<T>(GameObject go, bool includeInactive, List<T> result)
-        {
-            foreach (var component in go.m_Components)
-            {
-                if (component is T t)
-                {
-                    result.Add(t);
-                }
-            }
-            foreach (var child in go.m_Transform.m_Children)
-            {
-                if (includeInactive || child.m_GameObject.m_ActiveSelf)
-                {
-                    CollectInChildren(child.m_GameObject, includeInactive, result);
-                }
-            }
         }
     }
 }

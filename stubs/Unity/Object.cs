@@ -12,11 +12,9 @@ namespace UnityEngine
     {
         private static int s_NextInstanceId;
 
-        internal int m_InstanceId = NewInstanceId();
+        private readonly int m_InstanceId = ++s_NextInstanceId;
         internal bool m_Destroyed;
         private string m_Name = "";
-
-        internal static int NewInstanceId() => ++s_NextInstanceId;
 
         public string name
         {
@@ -48,14 +46,14 @@ namespace UnityEngine
 
         public static implicit operator bool(Object exists) => !IsNull(exists);
 
-        public static void Destroy(Object obj, float t = 0f) => Engine.ScheduleDestroy(obj, t);
+        public static void Destroy(Object obj) => Engine.ScheduleDestroy(obj);
 
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent);
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            foreach (var found in Engine.FindAll(typeof(T), false))
+            foreach (var found in Engine.FindAll(typeof(T)))
             {
                 return (T)found;
             }
@@ -63,7 +61,7 @@ namespace UnityEngine
         }
     }
 
-    // Instantiate: copies a GameObject hierarchy with its components, remapping references into the copy.
+    // Instantiate: copies a GameObject hierarchy (of a GameObject or a component) with its components, remapping references into the copy.
     internal static class Cloner
     {
         private const int MaxDepth = 10;
@@ -74,31 +72,18 @@ namespace UnityEngine
             {
                 throw new ArgumentException("The Object you want to instantiate is null.");
             }
-            if (original is GameObject || original is Component)
+            var sourceGo = original as GameObject ?? ((Component)original).gameObject;
+            var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+            var pairs = new List<(Component source, Component copy)>();
+            var root = CloneObject(sourceGo, null, map, pairs);
+            root.name = sourceGo.name + "(Clone)";
+            foreach (var (source, copy) in pairs)
             {
-                var sourceGo = original is GameObject g ? g : ((Component)original).gameObject;
-                var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-                var pairs = new List<(Component source, Component copy)>();
-                var root = CloneObject(sourceGo, null, map, pairs);
-                root.name = sourceGo.name + "(Clone)";
-                foreach (var (source, copy) in pairs)
-                {
-                    CopyFields(source, copy, map, 0);
-                }
-                root.m_Transform.Attach(parent);
-                Engine.Refresh(root);
-                return original is GameObject ? root : (Object)map[original];
+                CopyFields(source, copy, map, 0);
             }
-            var clone = (Object)CloneAsset(original);
-            return clone;
-        }
-
-        private static object CloneAsset(Object original)
-        {
-            var clone = (Object)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
-            clone.m_InstanceId = Object.NewInstanceId();
-            clone.name = original.name + "(Clone)";
-            return clone;
+            root.m_Transform.Attach(parent);
+            Engine.Refresh(root);
+            return original is GameObject ? root : (Object)map[original];
         }
 
         private static GameObject CloneObject(GameObject source, Transform parent, Dictionary<object, object> map, List<(Component, Component)> pairs)
@@ -114,7 +99,6 @@ namespace UnityEngine
             ct.m_LocalRotation = st.m_LocalRotation;
             ct.m_LocalScale = st.m_LocalScale;
             ct.m_SizeDelta = st.m_SizeDelta;
-            ct.m_Pivot = st.m_Pivot;
             if (parent is not null)
             {
                 ct.m_Parent = parent;

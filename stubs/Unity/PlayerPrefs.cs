@@ -9,6 +9,7 @@ namespace UnityEngine
 {
     public static class PlayerPrefs
     {
+        private static readonly JsonSerializerOptions s_WriteOptions = new JsonSerializerOptions { WriteIndented = true };
         private static string s_FilePath;
         private static Dictionary<string, object> s_Values;
 
@@ -88,7 +89,7 @@ namespace UnityEngine
             }
             var directory = Path.GetDirectoryName(Path.GetFullPath(FilePath));
             Directory.CreateDirectory(directory);
-            File.WriteAllText(FilePath, root.ToJsonString(new JsonSerializerOptions { WriteIndented = true }));
+            File.WriteAllText(FilePath, root.ToJsonString(s_WriteOptions));
         }
 
         private static void Set(string key, object value)

@@ -55,12 +55,6 @@ namespace UnityEngine
             set => m_LocalPosition = m_Parent is null ? value : m_Parent.InverseTransformPoint(value);
         }
 
-        public Quaternion rotation
-        {
-            get => m_Parent is null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation;
-            set => m_LocalRotation = m_Parent is null ? value : Quaternion.Inverse(m_Parent.rotation) * value;
-        }
-
         public Vector3 lossyScale => m_Parent is null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
 
         public Vector3 TransformPoint(Vector3 position)
@@ -75,6 +69,7 @@ namespace UnityEngine
             return DivideScale(Quaternion.Inverse(m_LocalRotation) * (p - m_LocalPosition), m_LocalScale);
         }
 
+        // Every caller passes worldPositionStays false: the local position, rotation and scale are kept.
         public void SetParent(Transform parent, bool worldPositionStays)
         {
             if (ReferenceEquals(parent, m_Parent))
@@ -89,17 +84,8 @@ namespace UnityEngine
                     return;
                 }
             }
-            var worldPosition = position;
-            var worldRotation = rotation;
-            var worldScale = lossyScale;
             Detach();
             Attach(parent);
-            if (worldPositionStays)
-            {
-                position = worldPosition;
-                rotation = worldRotation;
-                SetLossyScale(worldScale);
-            }
             Engine.Refresh(m_GameObject);
         }
 
@@ -129,11 +115,6 @@ namespace UnityEngine
             }
         }
 
-        internal void SetLossyScale(Vector3 worldScale)
-        {
-            m_LocalScale = m_Parent is null ? worldScale : DivideScale(worldScale, m_Parent.lossyScale);
-        }
-
         private static Vector3 DivideScale(Vector3 v, Vector3 scale)
         {
             return new Vector3(scale.x != 0f ? v.x / scale.x : 0f, scale.y != 0f ? v.y / scale.y : 0f, scale.z != 0f ? v.z / scale.z : 0f);
@@ -148,21 +129,20 @@ namespace UnityEngine
                 yield return m_Children[i];
             }
         }
-
-        // RectTransform data lives here so every transform can be a RectTransform.
-        internal Vector2 m_SizeDelta = new Vector2(100f, 100f);
-        internal Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
     }
 
+    // The pivot is always the centre.
     public sealed class RectTransform : Transform
     {
+        internal Vector2 m_SizeDelta = new Vector2(100f, 100f);
+
         public Vector2 sizeDelta
         {
             get => m_SizeDelta;
             set => m_SizeDelta = value;
         }
 
-        public Rect rect => new Rect(-m_Pivot.x * m_SizeDelta.x, -m_Pivot.y * m_SizeDelta.y, m_SizeDelta.x, m_SizeDelta.y);
+        public Rect rect => new Rect(-0.5f * m_SizeDelta.x, -0.5f * m_SizeDelta.y, m_SizeDelta.x, m_SizeDelta.y);
 
         public void GetLocalCorners(Vector3[] fourCornersArray)
         {

@@ -58,7 +58,7 @@ namespace UnityEngine.UI
 
     public class GridLayoutGroup : MonoBehaviour
     {
-        public Vector2 spacing { get; set; } = Vector2.zero;
+        public Vector2 spacing { get; set; }
     }
 
     public static class LayoutRebuilder

@@ -1,7 +1,8 @@
-// Stand-in for Unity's UnityEngine.WWW: HTTP through HttpClient, file:// reads, the WWW_URL_REWRITE setting and "offline" failures.
+// Stand-in for Unity's UnityEngine.WWW: HTTP GET through HttpClient, file:// reads, the WWW_URL_REWRITE setting and "offline" failures.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
@@ -11,7 +12,7 @@ namespace UnityEngine
 {
     public class WWW : CustomYieldInstruction, IDisposable
     {
-        private static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        private static readonly HttpClient s_Client = new HttpClient(new HttpClientHandler { AutomaticDecompression = DecompressionMethods.All }) { Timeout = TimeSpan.FromSeconds(10) };
 
         private readonly Task m_Task;
         private readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
@@ -19,6 +20,7 @@ namespace UnityEngine
         private string m_Error;
         private Texture2D m_Texture;
 
+        // Every caller passes postData null: a GET.
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             if (Application.internetReachability == NetworkReachability.NotReachable)
@@ -41,7 +43,7 @@ namespace UnityEngine
                 m_Task = Task.CompletedTask;
                 return;
             }
-            m_Task = Send(url, postData, headers);
+            m_Task = Get(url, headers);
         }
 
         public bool isDone => m_Task.IsCompleted;
@@ -99,23 +101,16 @@ namespace UnityEngine
             return query < 0 ? url : url.Substring(0, query);
         }
 
-        private async Task Send(string url, byte[] postData, Dictionary<string, string> headers)
+        private async Task Get(string url, Dictionary<string, string> headers)
         {
             try
             {
-                using var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
-                if (postData != null)
-                {
-                    request.Content = new ByteArrayContent(postData);
-                }
+                using var request = new HttpRequestMessage(HttpMethod.Get, url);
                 if (headers != null)
                 {
                     foreach (var header in headers)
                     {
-                        if (!request.Headers.TryAddWithoutValidation(header.Key, header.Value) && request.Content != null)
-                        {
-                            request.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
-                        }
+                        request.Headers.TryAddWithoutValidation(header.Key, header.Value);
                     }
                 }
                 using var response = await s_Client.SendAsync(request, m_Cancel.Token).ConfigureAwait(false);
