@@ -59,12 +59,7 @@ public abstract class AbstractTask : MonoBehaviour
 
 	public void GiveReward()
 	{
-		if (RewardPlayer != null && !PlayerData.IsPlayerPurchased(RewardPlayer.PlayerId))
-			PlayerData.SetPlayerPurchased(RewardPlayer.PlayerId);
-		else if (RewardTheme != null && !PlayerData.IsThemePurchased(RewardTheme.ThemeId))
-			PlayerData.SetThemePurchased(RewardTheme.ThemeId);
-		else
-			PlayerData.CoinsCount += RewardCoins;
+		PlayerData.ActivatePrize(new CommonPrize { PlayerPrize = RewardPlayer, ThemePrize = RewardTheme, CoinsCount = RewardCoins });
 	}
 
 	public string GetDescriptionShort()

@@ -9,8 +9,6 @@ public class BaseEnemy : MoveableRingObject
 	[SerializeField]
 	private EnemyType Type;
 
-	public EnemyType EnemyType => Type;
-
 	public override bool IsTwoSided => Type == EnemyType.TwoSidedSawPendulum || Type == EnemyType.BallNormal;
 
 	public void InitEnemy(EnemySettings settings)

@@ -140,16 +140,12 @@ public class GameManager : Singleton<GameManager>
 
 	private GameTheme ThemeForRing(int index)
 	{
-		switch (LevelSettings.ThemeMode)
+		if (LevelSettings.ThemeMode != LevelThemeMode.Mix)
 		{
-			case LevelThemeMode.Special:
-				return LevelSettings.SpecialTheme;
-			case LevelThemeMode.Mix:
-				List<GameTheme> themes = LevelSettings.MixThemesList;
-				return themes[Mathf.Max(index, 0) / LevelSettings.MixOneThemeRings % themes.Count];
-			default:
-				return Singleton<ThemesPlayersManager>.Instance.GetCurrentTheme(LevelSettings);
+			return Singleton<ThemesPlayersManager>.Instance.GetCurrentTheme(LevelSettings);
 		}
+		List<GameTheme> themes = LevelSettings.MixThemesList;
+		return themes[Mathf.Max(index, 0) / LevelSettings.MixOneThemeRings % themes.Count];
 	}
 
 	private void FillRing(Ring ring)
@@ -325,7 +321,7 @@ public class GameManager : Singleton<GameManager>
 			return;
 		}
 		UpdateRingAnimation();
-		foreach (Ring ring in rings.ToList())
+		foreach (Ring ring in rings)
 		{
 			ring.UpdateRing();
 		}

@@ -43,7 +43,7 @@ public class Ring : ScaleColorAnimationSupported
 	public static RingParameters GetRingParameters(int relativeIndex)
 	{
 		float scale = Mathf.Pow(InternalRadiusRatio, relativeIndex);
-		return new RingParameters(BaseRadius * scale, BaseRadius * scale * InternalRadiusRatio, scale);
+		return new RingParameters(BaseRadius * scale, scale);
 	}
 
 	public void Init(int indexFromStart, int absoluteIndex, GameTheme theme, PlayerTrailHolder trailTemplate, float scale)
@@ -165,6 +165,7 @@ public class Ring : ScaleColorAnimationSupported
 			RingSegment segment = Instantiate(WallSegmentTemplate, transform);
 			segment.SortingLayer = ApplicationManager.GameWallsSortingLayer;
 			segment.SortingOrder = SortingOrder;
+			segment.SetSegmentWidthColor(WallWidth, Theme.WallColor);
 			segments.Add(segment);
 		}
 		for (int i = 0; i < segments.Count; i++)
@@ -173,7 +174,6 @@ public class Ring : ScaleColorAnimationSupported
 			if (i < arcs.Count)
 			{
 				segments[i].SetSegmentAngles(arcs[i]);
-				segments[i].SetSegmentWidthColor(WallWidth, Theme.WallColor);
 				segments[i].transform.localScale = Vector3.one * GetRadius(side, false);
 			}
 		}

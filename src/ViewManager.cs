@@ -64,7 +64,7 @@ public class ViewManager : Singleton<ViewManager>
 
 	private void Update()
 	{
-		if (!Input.GetKeyDown(KeyCode.Escape) || ScreenLock.Instance.IsActive)
+		if (!Input.GetKeyDown(KeyCode.Escape) || Singleton<ScreenLock>.Instance.IsActive)
 			return;
 
 		if (openPopups.Count > 0)

@@ -38,11 +38,6 @@ namespace BraviNor.PlatformUtils
             Module.ScheduleNotification(id, delaySeconds, title, message);
         }
 
-        public static void CancelNotification(int id)
-        {
-            Module.CancelNotification(id);
-        }
-
         public static void CancelAllNotifications(List<int> possibleNotificationIds)
         {
             Module.CancelAllNotifications(possibleNotificationIds);
