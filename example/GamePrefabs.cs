@@ -1,5 +1,6 @@
 // Stands in for the game's prefabs (rings, holes, enemies, items, players) that the Unity scene
 // references from the GameManager and the players list.
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 using static SceneTools;
@@ -10,10 +11,10 @@ public static class GamePrefabs
 	{
 		Set(gm, "RingPrefab", CreateRing());
 		Set(gm, "HolePrefab", CreateRingObject<Hole>("Hole", 10f));
-		Set(gm, "OneSidedSawStaticPrefab", CreateEnemy("OneSidedSawStatic", EnemyType.OneSidedSawStatic));
-		Set(gm, "OneSidedSawPendulumPrefab", CreateEnemy("OneSidedSawPendulum", EnemyType.OneSidedSawPendulum));
-		Set(gm, "TwoSidedSawPendulumPrefab", CreateEnemy("TwoSidedSawPendulum", EnemyType.TwoSidedSawPendulum));
-		Set(gm, "BallNormalPrefab", CreateEnemy("BallNormal", EnemyType.BallNormal));
+		foreach (EnemyType type in Enum.GetValues(typeof(EnemyType)))
+		{
+			Set(gm, type + "Prefab", CreateEnemy(type));
+		}
 		Set(gm, "CoinPrefab", CreateRingObject<Coin>("Coin", GameSettings.CoinAngleSize));
 		Set(gm, "RemoteKeyPrefab", CreateRingObject<RemoteKey>("RemoteKey", GameSettings.HoleKeyAngleSize));
 		Set(gm, "FakePlayerPrefab", CreateRingObject<FakePlayer>("FakePlayer", GameSettings.PlayerStandartAngleSize));
@@ -57,9 +58,9 @@ public static class GamePrefabs
 		return obj;
 	}
 
-	private static BaseEnemy CreateEnemy(string name, EnemyType type)
+	private static BaseEnemy CreateEnemy(EnemyType type)
 	{
-		BaseEnemy enemy = CreateRingObject<BaseEnemy>(name, type == EnemyType.BallNormal ? GameSettings.CircleEnemyStandartAngleSize : GameSettings.SawEnemyStandartAngleSize);
+		BaseEnemy enemy = CreateRingObject<BaseEnemy>(type.ToString(), type == EnemyType.BallNormal ? GameSettings.CircleEnemyStandartAngleSize : GameSettings.SawEnemyStandartAngleSize);
 		Set(enemy, "Type", type);
 		return enemy;
 	}

@@ -1,4 +1,4 @@
-// Stands in for the Unity player's input and OS side: frames, touches, the back key, UI clicks,
+// Stands in for the Unity player's start, input and OS side: frames, touches, the back key, UI clicks,
 // app pause/resume/quit, network reachability, plus a text dump of what the screen shows.
 using System;
 using System.Collections.Generic;
@@ -13,6 +13,14 @@ using UnityEngine.UI;
 public static class Host
 {
 	private const float Frame = 1f / 60f;
+
+	/// <summary>The player's start: the scene loaded, the first frame, the start-up focus.</summary>
+	public static void Launch(string[] buildFlags)
+	{
+		Scene.Build(buildFlags);
+		UnityHost.Step(Frame);
+		UnityHost.SendMessageToAll("OnApplicationFocus", true);
+	}
 
 	public static void Execute(string line, TextWriter output)
 	{

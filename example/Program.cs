@@ -1,5 +1,5 @@
-// Stands in for the Unity player's main loop: loads the scene, runs the first frame, sends the
-// start-up focus, then plays the commands read from standard input (arguments = build flags).
+// Stands in for the Unity player's main loop: starts the game (Host.Launch), then plays the commands
+// read from standard input (arguments = build flags).
 using System;
 using UnityEngine;
 
@@ -7,9 +7,7 @@ public static class Program
 {
 	public static void Main(string[] args)
 	{
-		Scene.Build(args);
-		UnityHost.Step(1f / 60f);
-		UnityHost.SendMessageToAll("OnApplicationFocus", true);
+		Host.Launch(args);
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{

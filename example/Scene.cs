@@ -15,7 +15,6 @@ public static class Scene
 	public static void Build(params string[] buildFlags)
 	{
 		UnityHost.BeginLoad();
-		Application.QuitRequested = false;
 		TutorialManager.TutorialType = buildFlags.Contains("DynamicTutorial") ? TutorialType.Dynamic : TutorialType.Static;
 
 		var camera = Add<Camera>("Main Camera");
@@ -448,19 +447,6 @@ public static class Scene
 			}
 		}
 		return game;
-	}
-
-	private static bool Has(Component owner, string field)
-	{
-		try
-		{
-			Get(owner, field);
-			return true;
-		}
-		catch (MissingFieldException)
-		{
-			return false;
-		}
 	}
 
 	/// <summary>A list item prefab whose own Button calls its OnClick.</summary>

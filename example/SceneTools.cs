@@ -44,7 +44,11 @@ public static class SceneTools
 
 	public static object Get(object target, string field) => FindField(target.GetType(), field).GetValue(target);
 
-	private static FieldInfo FindField(Type type, string field)
+	public static bool Has(object target, string field) => Field(target.GetType(), field) != null;
+
+	private static FieldInfo FindField(Type type, string field) => Field(type, field) ?? throw new MissingFieldException(type.Name, field);
+
+	private static FieldInfo Field(Type type, string field)
 	{
 		for (var t = type; t != null; t = t.BaseType)
 		{
@@ -54,7 +58,7 @@ public static class SceneTools
 				return info;
 			}
 		}
-		throw new MissingFieldException(type.Name, field);
+		return null;
 	}
 
 	/// <summary>Serialized fields (public or [SerializeField], not [NonSerialized]) of the project's scripts.</summary>

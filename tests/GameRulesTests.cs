@@ -4,11 +4,16 @@ using static RunPlayer;
 
 public class GameRulesTests
 {
+	/// <summary>A static saw on the player's wall just ahead of it.</summary>
+	private static void SawAhead()
+	{
+		PlaceEnemy(EnemyType.OneSidedSawStatic, Player.RingRadiusType, Player.AnglePosition + 3f * (int)Player.RingMovingDirection);
+	}
+
 	[Fact]
 	public void CollisionNeedsOverlapAndASharedSide()
 	{
-		using var game = new TestGame();
-		ToMainScreen();
+		using var game = OnMainScreen();
 		Start("OnMainArcadeClicked");
 		Do("pause");
 		var angle = Player.AnglePosition;
@@ -32,8 +37,7 @@ public class GameRulesTests
 	[Fact]
 	public void JumpGoesThroughAHoleOnlyOnTheWallItJumpsTo()
 	{
-		using var game = new TestGame();
-		ToMainScreen();
+		using var game = OnMainScreen();
 		Start("OnMainArcadeClicked");
 		var ring = Game.PlayerRing;
 		var hole = ring.GetInternalHoles().First();
@@ -61,8 +65,7 @@ public class GameRulesTests
 	[Fact]
 	public void HolesChangeStateByTheLevelsModes()
 	{
-		using var game = new TestGame("DeveloperBuild");
-		ToMainScreen();
+		using var game = OnMainScreen("DeveloperBuild");
 
 		// Mission6: every hole alternates; common holes start open, the final one closed.
 		StartMission(6, godMode: true);
@@ -73,8 +76,7 @@ public class GameRulesTests
 		var sizes = Enumerable.Range(0, 360).Select(_ => { Do("wait 0.017"); return (hole.ActualAngleSize, final.ActualAngleSize); }).ToList();
 		Assert.Contains(sizes, s => s.Item1 == 0f);
 		Assert.Contains(sizes, s => s.Item2 > 0f);
-		Game.LoseGame(LoseCause.EnemyCollide, false);
-		Decline();
+		Lose();
 
 		// Mission5: holes open once the player has been on their ring for the delay.
 		Do("back", "wait 1");
@@ -85,8 +87,7 @@ public class GameRulesTests
 		Do("wait 1.5");
 		Assert.True(own.ActualAngleSize > 30f);
 		Assert.Equal(0f, next.ActualAngleSize);
-		Game.LoseGame(LoseCause.EnemyCollide, false);
-		Decline();
+		Lose();
 
 		// Mission4: a hole the player went through closes.
 		Do("back", "wait 1");
@@ -98,19 +99,10 @@ public class GameRulesTests
 		Assert.Equal(0f, used.ActualAngleSize);
 	}
 
-	private static Hole FinalHole()
-	{
-		var ring = Game.PlayerRing;
-		while (ring.IndexFromStart != GameManager.LevelSettings.FinalRingIndex)
-			ring = ring.NextRing;
-		return ring.GetRingObjects<Hole>().Single(h => h.IsFinal);
-	}
-
 	[Fact]
 	public void SpeedGrowsPerRingAndSlowingModeResetsItOnAHit()
 	{
-		using var game = new TestGame();
-		ToMainScreen();
+		using var game = OnMainScreen();
 		LevelManager.Instance.Arcade.PlayerCollideEnemyMode = PlayerCollideEnemyMode.Slowing;
 		Start("OnMainArcadeClicked");
 		Assert.Equal(80f, Player.Speed);
@@ -118,7 +110,7 @@ public class GameRulesTests
 		Do("wait 0.1");
 		Assert.Equal(83f, Player.Speed);
 
-		PlaceEnemy(EnemyType.OneSidedSawStatic, Player.RingRadiusType, Player.AnglePosition + 3f * (int)Player.RingMovingDirection);
+		SawAhead();
 		Do("wait 0.1");
 		Assert.True(Playing);
 		Assert.Equal(80f, Player.Speed);
@@ -127,11 +119,10 @@ public class GameRulesTests
 	[Fact]
 	public void ShieldAbsorbsOneHit()
 	{
-		using var game = new TestGame();
-		ToMainScreen();
+		using var game = OnMainScreen();
 		StartMission(6);
 		Assert.IsType<CommonPlayerWithShield>(Player);
-		PlaceEnemy(EnemyType.OneSidedSawStatic, Player.RingRadiusType, Player.AnglePosition + 3f * (int)Player.RingMovingDirection);
+		SawAhead();
 		Do("wait 0.2");
 		Assert.True(Playing);
 		Assert.True(Player.IsGodMode);
@@ -144,12 +135,11 @@ public class GameRulesTests
 	[InlineData(false)]
 	public void GodModeOnlyInADeveloperBuild(bool developer)
 	{
-		using var game = developer ? new TestGame("DeveloperBuild") : new TestGame();
-		ToMainScreen();
+		using var game = developer ? OnMainScreen("DeveloperBuild") : OnMainScreen();
 		Start("OnMainArcadeClicked");
 		Do("click GameScreen.GodModeClicked");
 		Assert.Equal(developer, Game.IsGodMode);
-		PlaceEnemy(EnemyType.OneSidedSawStatic, Player.RingRadiusType, Player.AnglePosition + 3f * (int)Player.RingMovingDirection);
+		SawAhead();
 		Do("wait 0.5");
 		Assert.Equal(developer, Playing);
 		Assert.Equal(developer, Do("dump").Contains("(god mode)"));
@@ -158,8 +148,7 @@ public class GameRulesTests
 	[Fact]
 	public void PauseDuringARunShowsTheOverlayUntilResumed()
 	{
-		using var game = new TestGame();
-		ToMainScreen();
+		using var game = OnMainScreen();
 		Start("OnMainArcadeClicked");
 		Assert.Contains("dropped", Do("click GameScreen.ResumeFromPause"));
 		Do("pause", "resume");

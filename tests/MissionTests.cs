@@ -4,15 +4,6 @@ using static RunPlayer;
 
 public class MissionTests
 {
-	private static Hole FinalHole()
-	{
-		var ring = Game.PlayerRing;
-		var level = GameManager.LevelSettings;
-		while (ring.IndexFromStart != level.FinalRingIndex)
-			ring = level.LevelDirection == LevelDirectionMode.InsideRings ? ring.NextRing : ring.PreviousRing;
-		return ring.GetRingObjects<Hole>().Single(h => h.IsFinal);
-	}
-
 	private static string PlayToWin(float seconds = 60f)
 	{
 		Assert.True(Play(seconds, () => !Playing, collectItems: true));
@@ -23,8 +14,7 @@ public class MissionTests
 	[Fact]
 	public void RingsTillFinishCountDownToTheWinAndItsCoinsReward()
 	{
-		using var game = new TestGame("DeveloperBuild");
-		ToMainScreen();
+		using var game = OnMainScreen("DeveloperBuild");
 		StartMission(1, godMode: true);
 		Assert.Contains("RingsTillFinishText: 6", Do("dump"));
 		Assert.True(Play(10f, () => Game.PlayerRingsTillFinish == 5));
@@ -44,8 +34,7 @@ public class MissionTests
 	[Fact]
 	public void CollectAllCoinsLosesOnARingLeftWithCoinsAndWinsWithEveryCoin()
 	{
-		using var game = new TestGame();
-		ToMainScreen();
+		using var game = OnMainScreen();
 		StartMission(2);
 		Assert.Contains("UncollectedCoinsText: 10", Do("dump"));
 		Assert.True(Play(10f, () => !Playing));
@@ -70,8 +59,7 @@ public class MissionTests
 	[Fact]
 	public void TimeLimitRunsDownToTimeOutAndAContinueAddsTime()
 	{
-		using var game = new TestGame();
-		ToMainScreen();
+		using var game = OnMainScreen();
 		StartMission(3);
 		Do("wait 2");
 		Assert.InRange(Game.LevelTimer, 22.9f, 23.1f);
@@ -88,8 +76,7 @@ public class MissionTests
 	[Fact]
 	public void RemoteKeyOpensTheFinalHole()
 	{
-		using var game = new TestGame("DeveloperBuild");
-		ToMainScreen();
+		using var game = OnMainScreen("DeveloperBuild");
 		StartMission(4, godMode: true);
 		var final = FinalHole();
 		Assert.True(final.Locked);
@@ -101,8 +88,7 @@ public class MissionTests
 	[Fact]
 	public void OutwardMissionEndsPastTheOuterRingWithItsThemeReward()
 	{
-		using var game = new TestGame("DeveloperBuild");
-		ToMainScreen();
+		using var game = OnMainScreen("DeveloperBuild");
 		StartMission(5, godMode: true);
 		Assert.Equal((5, RingRadiusType.Internal), (Game.PlayerRing.IndexFromStart, Player.RingRadiusType));
 		Assert.True(Play(20f, () => Game.PlayerRing.IndexFromStart == 4));

@@ -4,19 +4,10 @@ using static RunPlayer;
 
 public class RunEndTests
 {
-	private static string Score(int points, bool animate = true)
-	{
-		for (var i = 0; i < points; i++)
-			Game.IncreasePlayerScore();
-		Game.LoseGame(LoseCause.EnemyCollide, animate);
-		return Decline();
-	}
-
 	[Fact]
 	public void ArcadeRunEndsOnTheMainScreenWithLastAndBestScores()
 	{
-		using var game = new TestGame();
-		ToMainScreen();
+		using var game = OnMainScreen();
 		Start("OnMainArcadeClicked");
 		Assert.True(Play(10f, () => Game.PlayerScore == 2));
 		Do("wait 0.1");
@@ -33,7 +24,7 @@ public class RunEndTests
 
 		Do("wait 1", "click RecordPopup.OnCloseClicked", "wait 1");
 		Start("OnMainArcadeClicked");
-		screen = Score(1);
+		screen = Lose(1, animate: true);
 		Assert.Contains("LastScoreText: 1", screen);
 		Assert.Contains("ArcadeRecordScoreText: 2", screen);
 		Assert.DoesNotContain("popup RecordPopup", screen);
@@ -50,8 +41,7 @@ public class RunEndTests
 	[InlineData(false)]
 	public void ContinueRecallsThePlayerOnceUnlessUnlimited(bool unlimited)
 	{
-		using var game = new TestGame();
-		ToMainScreen();
+		using var game = OnMainScreen();
 		ServerConfig.Instance.Config.Game.ContinueGameUnlimited = unlimited;
 		Start("OnMainArcadeClicked");
 		Game.IncreasePlayerScore();
@@ -74,10 +64,9 @@ public class RunEndTests
 	[Fact]
 	public void HellRunKeepsItsOwnRecord()
 	{
-		using var game = new TestGame("HellUnlocked");
-		ToMainScreen();
+		using var game = OnMainScreen("HellUnlocked");
 		Start("OnMainHellClicked");
-		var screen = Score(3);
+		var screen = Lose(3, animate: true);
 		Assert.Contains("HellRecordScoreText: 3", screen);
 		Assert.Contains("RecordScoreText: 3", screen);
 		Assert.True(((UnityEngine.GameObject)SceneTools.Get(ViewManager.GetPopup<RecordPopup>(), "HornsImage")).activeSelf);
@@ -87,8 +76,7 @@ public class RunEndTests
 	[Fact]
 	public void LockedMissionsThenALostMissionReturnsToTheGrid()
 	{
-		using var game = new TestGame();
-		ToMainScreen();
+		using var game = OnMainScreen();
 		Assert.Contains("popup LockedPopup", Do("click MainScreen.OnSmallMissionsClicked", "wait 1", "dump"));
 		Do("back", "wait 1");
 		PlayerData.MissionsUnlocked = true;
@@ -98,7 +86,7 @@ public class RunEndTests
 		Assert.Contains("RecommendedPlayerDescription: " + SmartLocalization.LanguageManager.Instance.GetTextValue("player_GreenBall_Desc"), popup);
 		Do("click MissionStartPopup.OnPlayClicked", "wait 2");
 		Assert.Contains("run Mission3 Playing", Do("dump"));
-		var screen = Score(0, animate: false);
+		var screen = Lose();
 		Assert.Contains("screen MainScreen", screen);
 		Assert.Contains("popup MissionsPopup", screen);
 		Assert.Equal(1, PlayerData.GetMissionTries("Mission3"));
@@ -108,14 +96,13 @@ public class RunEndTests
 	[Fact]
 	public void TaskOverlayAtTheStartAndItsRewardPopupOnReturn()
 	{
-		using var game = new TestGame();
-		ToMainScreen();
+		using var game = OnMainScreen();
 		Do("click MainScreen.OnMainArcadeClicked", "wait 4.5", "click StaticTutorialPopup.OnCloseClicked", "wait 2");
 		var task = SmartLocalization.LanguageManager.Instance.GetTextValue("tasks_Task1_Desc").Replace("{0}", "10");
 		Assert.Contains("ActiveTaskText: " + task, Do("dump"));
 		Assert.DoesNotContain("ActiveTaskText", Do("wait 4", "dump"));
 
-		Score(10);
+		Lose(10, animate: true);
 		var screen = Do("wait 1", "click RecordPopup.OnCloseClicked", "wait 1", "dump");
 		Assert.Contains("popup TaskCompletedPopup", screen);
 		Assert.Contains("RewardCoinsText: 100", screen);
@@ -126,8 +113,7 @@ public class RunEndTests
 	[Fact]
 	public void DynamicTutorialWalksFourStepsThenStartsTasks()
 	{
-		using var game = new TestGame("DynamicTutorial");
-		ToMainScreen();
+		using var game = OnMainScreen("DynamicTutorial");
 		Do("click MainScreen.OnMainArcadeClicked", "wait 2");
 		Assert.NotNull(Game.FakePlayer);
 		for (var step = 1; step <= 4; step++)
@@ -148,14 +134,13 @@ public class RunEndTests
 	[Fact]
 	public void AdaptiveArcadeStageRisesOnAGoodScoreUpToTheLastLevel()
 	{
-		using var game = new TestGame();
-		ToMainScreen();
+		using var game = OnMainScreen();
 		PlayerData.ABArcadeTestState = ABArcadeTestState.Adaptive;
 		foreach (var (score, stage) in new[] { (GameSettings.ABArcadeTestAdaptiveScore - 1, 0), (GameSettings.ABArcadeTestAdaptiveScore, 1), (50, 1) })
 		{
 			Start("OnMainArcadeClicked");
 			Assert.Equal("ArcadeAdaptive" + (PlayerData.ABArcadeTestAdaptiveStage + 1), GameManager.LevelSettings.name);
-			Score(score, animate: false);
+			Lose(score);
 			Assert.Equal(stage, PlayerData.ABArcadeTestAdaptiveStage);
 			Do("back", "wait 1");
 		}

@@ -23,10 +23,12 @@ public static class RunPlayer
 		return output.ToString();
 	}
 
-	/// <summary>First launch past the privacy policy popup, on the main screen.</summary>
-	public static void ToMainScreen()
+	/// <summary>A first launch past the privacy policy popup, on the main screen.</summary>
+	public static TestGame OnMainScreen(params string[] buildFlags)
 	{
+		var game = new TestGame(buildFlags);
 		Do("wait 1", "click PrivacyPolicyPopup.OnCloseClicked", "wait 1");
+		return game;
 	}
 
 	/// <summary>Clicks a main screen mode button (tutorial seen) and waits until the run plays.</summary>
@@ -46,17 +48,26 @@ public static class RunPlayer
 		WaitPlaying(godMode);
 	}
 
-	private static void WaitPlaying(bool godMode)
+	public static void WaitPlaying(bool godMode = false)
 	{
 		Play(3f, () => Playing && !ScreenLock.Instance.IsActive, jump: false);
 		if (godMode)
 			Do("click GameScreen.GodModeClicked");
 	}
 
+	/// <summary>The run lost (an enemy) at that score, scored point by point; the continue is declined.</summary>
+	public static string Lose(int score = 0, bool animate = false)
+	{
+		for (var i = 0; i < score; i++)
+			Game.IncreasePlayerScore();
+		Game.LoseGame(LoseCause.EnemyCollide, animate);
+		return Decline();
+	}
+
 	/// <summary>Continue popup declined once its background can close it.</summary>
 	public static string Decline()
 	{
-		return Do("wait 1.5", "click ContinueGamePopup.OnCloseClicked", "wait 1", "dump");
+		return Do("wait 1.5", "click ContinueGamePopup.OnCloseClicked", "wait 2", "dump");
 	}
 
 	/// <summary>
@@ -74,7 +85,7 @@ public static class RunPlayer
 		return until();
 	}
 
-	public static bool ShouldTap(bool collectItems = false)
+	private static bool ShouldTap(bool collectItems)
 	{
 		var player = Player;
 		if (!Playing || player == null || player.RingRadiusType == RingRadiusType.Base)
@@ -89,12 +100,22 @@ public static class RunPlayer
 	}
 
 	/// <summary>Whether a jump in the next frame lands inside an open hole of that wall.</summary>
-	public static bool OverHole(AbstractPlayer player, RingRadiusType wall)
+	private static bool OverHole(AbstractPlayer player, RingRadiusType wall)
 	{
 		var step = player.Speed * (player.RingRadiusType == RingRadiusType.External ? 2f : 1f) / 60f;
 		var landing = player.AnglePosition + (step + 1f) * (int)player.RingMovingDirection;
 		return player.ParentRing.GetRingObjects<Hole>().Any(h => h.RingRadiusType == wall
 			&& RingObjectUtils.AngleDistance(h.AnglePosition, landing) <= h.ActualAngleSize / 2f - player.ActualAngleSize / 4f - 1f);
+	}
+
+	/// <summary>The final hole, on the ring the level's direction leads to last.</summary>
+	public static Hole FinalHole()
+	{
+		var ring = Game.PlayerRing;
+		var level = GameManager.LevelSettings;
+		while (ring.IndexFromStart != level.FinalRingIndex)
+			ring = level.LevelDirection == LevelDirectionMode.InsideRings ? ring.NextRing : ring.PreviousRing;
+		return ring.GetRingObjects<Hole>().Single(h => h.IsFinal);
 	}
 
 	/// <summary>An enemy from the GameManager's prefabs put on the player's ring.</summary>

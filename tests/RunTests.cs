@@ -6,8 +6,7 @@ public class RunTests
 	[Fact]
 	public void FirstArcadeRunShowsTheTutorialThenScoresThroughHolesAndCountsCoins()
 	{
-		using var game = new TestGame("DeveloperBuild");
-		ToMainScreen();
+		using var game = OnMainScreen("DeveloperBuild");
 		Assert.Contains("popup StaticTutorialPopup", Do("click MainScreen.OnMainArcadeClicked", "wait 1", "dump"));
 		Assert.Contains("dropped", Do("click StaticTutorialPopup.OnCloseClicked"));
 		Do("wait 3.5", "click StaticTutorialPopup.OnCloseClicked", "wait 2");
@@ -26,8 +25,7 @@ public class RunTests
 	[Fact]
 	public void HellRunPlaysTheHellLevel()
 	{
-		using var game = new TestGame("HellUnlocked");
-		ToMainScreen();
+		using var game = OnMainScreen("HellUnlocked");
 		Assert.Contains("dropped", Do("click MainScreen.OnMainArcadeClicked"));
 		Start("OnMainHellClicked");
 		Assert.Contains("run Hell Playing", Do("dump"));

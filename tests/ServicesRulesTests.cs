@@ -10,20 +10,8 @@ using Xunit;
 /// The rules the service jobs rest on: config fallback, weighted picks, once a day, rate timing,
 /// notification times and the fullscreen ad interval.
 /// </summary>
-public class ServicesRulesTests : IDisposable
+public class ServicesRulesTests
 {
-	private readonly string rewrite = Environment.GetEnvironmentVariable("WWW_URL_REWRITE");
-
-	public ServicesRulesTests()
-	{
-		ServicesTests.NoConfigServer();
-	}
-
-	public void Dispose()
-	{
-		Environment.SetEnvironmentVariable("WWW_URL_REWRITE", rewrite);
-	}
-
 	private static ServerConfig.ServerConfigDO Config => TestGame.Get<ServerConfig>().Config;
 
 	[Fact]
@@ -33,7 +21,7 @@ public class ServicesRulesTests : IDisposable
 		var file = Path.Combine(server, "config.json");
 		File.WriteAllText(file, "{\"Game\": {\"RateGamePlaysCount\": 7}}");
 		ServicesTests.ServeConfig(server + Path.DirectorySeparatorChar);
-		using var game = ServicesTests.Start();
+		using var game = RunPlayer.OnMainScreen();
 		Assert.Equal(7, Config.Game.RateGamePlaysCount);
 		Assert.Equal(4, Config.Game.RateGameShowMaxCount);
 		Assert.Equal(200, Config.CrossPromo.RewardCoins);
@@ -45,7 +33,7 @@ public class ServicesRulesTests : IDisposable
 		Assert.Equal(5, Config.Game.RateGamePlaysCount);
 		Assert.Contains("7", PlayerPrefs.GetString("ServerConfig"));
 
-		ServicesTests.NoConfigServer();
+		TestGame.NoConfigServer();
 		game.Relaunch();
 		game.Run("wait 1");
 		Assert.Equal(7, Config.Game.RateGamePlaysCount);
@@ -55,7 +43,7 @@ public class ServicesRulesTests : IDisposable
 	[Fact]
 	public void CrossPromoPicksByChanceAmongLoadedGamesNotClickedYet()
 	{
-		using var game = ServicesTests.Start();
+		using var game = RunPlayer.OnMainScreen();
 		var server = TestGame.Get<ServerConfig>();
 		server.Config.CrossPromo.Blocks = new[] { ("A", 1f), ("B", 3f), ("NoBanner", 50f), ("Clicked", 50f) }
 			.Select(b => new ServerConfig.CrossPromoBlockDO { BlockId = b.Item1, GameId = b.Item1, Chance = b.Item2 }).ToList();
@@ -92,7 +80,7 @@ public class ServicesRulesTests : IDisposable
 	[Fact]
 	public void DailyPrizeIsPickedByChanceOncePerDayAndOwnedItemsBecomeCoins()
 	{
-		using var game = ServicesTests.Start();
+		using var game = RunPlayer.OnMainScreen();
 		var daily = TestGame.Get<DailyRewardManager>();
 		var total = daily.Prizes.Sum(p => p.Chance);
 		var picks = Enumerable.Range(0, 2000).Select(_ => daily.GetCurrentDayPrize()).ToList();
@@ -117,7 +105,7 @@ public class ServicesRulesTests : IDisposable
 	[Fact]
 	public void RatePopupWaitsForPlaysThenAnotherDayAndStopsAtItsShowLimit()
 	{
-		using var game = ServicesTests.Start();
+		using var game = RunPlayer.OnMainScreen();
 		var rate = ViewManager.GetPopup<RateGamePopup>();
 		PlayerData.TotalPlaysCount = Config.Game.RateGamePlaysCount - 1;
 		Assert.False(rate.IsTimeToShow());
@@ -139,7 +127,7 @@ public class ServicesRulesTests : IDisposable
 	[Fact]
 	public void NotificationFallingAtNightMovesToNineInTheMorning()
 	{
-		using var game = ServicesTests.Start();
+		using var game = RunPlayer.OnMainScreen();
 		var check = typeof(NotificationManager).GetMethod("CheckLocalTime", BindingFlags.Instance | BindingFlags.NonPublic);
 		var tomorrow = DateTime.Today.AddDays(1);
 		foreach (var (due, sent) in new[]
@@ -158,7 +146,7 @@ public class ServicesRulesTests : IDisposable
 	[Fact]
 	public void FullscreenAdIntervalFollowsTheDaysSinceFirstLaunchClampedToItsList()
 	{
-		using var game = ServicesTests.Start();
+		using var game = RunPlayer.OnMainScreen();
 		int Interval(int days)
 		{
 			PlayerPrefsUtils.SetDateTime("first_launch_date", DateTime.Now.AddDays(-days));
@@ -173,17 +161,5 @@ public class ServicesRulesTests : IDisposable
 		Assert.Equal(new[] { 10, 10, 20, 30, 30 }, new[] { -1, 0, 1, 2, 9 }.Select(Interval));
 		Config.Game.FSAdDelay = new int[0];
 		Assert.Equal(60, Interval(1));
-	}
-
-	[Fact]
-	public void WithoutASubscriptionItsPlayerAndThemeFallBackToTheDefaults()
-	{
-		using var game = ServicesTests.Start();
-		PlayerData.DefaultPlayerId = "MadChicken";
-		PlayerData.DefaultThemeId = "StarNightTexture";
-		game.Relaunch();
-		game.Run("wait 1");
-		Assert.Equal("PurpleBall", PlayerData.DefaultPlayerId);
-		Assert.Equal("YellowSimple", PlayerData.DefaultThemeId);
 	}
 }

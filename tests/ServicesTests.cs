@@ -7,6 +7,7 @@ using BraviNor.PlatformUtils;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
+using static RunPlayer;
 
 /// <summary>
 /// The jobs whose end is a service stand-in: store, ads, daily reward, rate, subscription, config
@@ -16,56 +17,29 @@ using Xunit;
 public class ServicesTests : IDisposable
 {
 	private const string ConfigUrl = "https://games.example/services/projects/circle/data/v120/config/gp/";
-	private const string Rewrite = "WWW_URL_REWRITE";
 
 	private readonly StringWriter log = new StringWriter();
 	private readonly TextWriter console = Console.Out;
-	private readonly string rewrite = Environment.GetEnvironmentVariable(Rewrite);
 
 	public ServicesTests()
 	{
 		Console.SetOut(log);
-		NoConfigServer();
 	}
 
 	public void Dispose()
 	{
 		Console.SetOut(console);
-		Environment.SetEnvironmentVariable(Rewrite, rewrite);
 		UnityPurchasing.TestAcceptsPurchases = false;
-	}
-
-	/// <summary>
-	/// A first launch up to the main screen (privacy policy closed).
-	/// </summary>
-	internal static TestGame Start(params string[] flags)
-	{
-		var game = new TestGame(flags);
-		game.Run("wait 1", "click PrivacyPolicyPopup.OnCloseClicked", "wait 1");
-		return game;
 	}
 
 	/// <summary>
 	/// One run (tutorial done) that an enemy ends with the given score; the continue is declined.
 	/// Returns the dump back on the main screen.
 	/// </summary>
-	internal static string Play(TestGame game, int score = 0, string button = "OnMainArcadeClicked")
+	private static string LostRun(int score = 0, string button = "OnMainArcadeClicked")
 	{
-		PlayerData.TutorialCompleted = true;
-		game.Run("click MainScreen." + button, "wait 3");
-		var gm = TestGame.Get<GameManager>();
-		gm.PlayerScore = score;
-		gm.LoseGame(LoseCause.EnemyCollide, false);
-		return game.Run("wait 1", "click ContinueGamePopup.OnCloseClicked", "wait 2", "dump");
-	}
-
-	/// <summary>
-	/// No config server unless a test serves one: the download fails at once and the game keeps its
-	/// defaults (or its cache).
-	/// </summary>
-	internal static void NoConfigServer()
-	{
-		ServeConfig(Path.Combine(Path.GetTempPath(), "t3-no-config-server"));
+		Start(button);
+		return Lose(score);
 	}
 
 	/// <summary>
@@ -74,7 +48,7 @@ public class ServicesTests : IDisposable
 	/// </summary>
 	internal static void ServeConfig(string folder = null)
 	{
-		Environment.SetEnvironmentVariable(Rewrite, ConfigUrl + "=" + (folder ?? ConfigServerFolder()));
+		Environment.SetEnvironmentVariable("WWW_URL_REWRITE", ConfigUrl + "=" + (folder ?? ConfigServerFolder()));
 	}
 
 	private static string ConfigServerFolder([CallerFilePath] string source = "")
@@ -96,7 +70,7 @@ public class ServicesTests : IDisposable
 	[Fact]
 	public void StoreDeclinesRefusesOfflineRestoresAndAcceptsOnlyForTheTest()
 	{
-		using var game = Start();
+		using var game = OnMainScreen();
 		const string error = "MessageText: Something went wrong";
 		Assert.Contains(error, game.Run("click MainScreen.OnNoAdsClicked", "wait 1", "dump"));
 		game.Run("click MessagePopup.OnCloseClicked", "wait 1", "click MainScreen.OnThemesClicked", "wait 1",
@@ -145,10 +119,10 @@ public class ServicesTests : IDisposable
 	[Fact]
 	public void DailyRewardAfterThreePlaysSpinsTwiceWithTheVideoThenComesTomorrow()
 	{
-		using var game = Start();
+		using var game = OnMainScreen();
 		PlayerData.TotalPlaysCount = 1;
-		Assert.DoesNotContain("popup DailyRewardPopup", Play(game));
-		Assert.Contains("popup DailyRewardPopup", Play(game));
+		Assert.DoesNotContain("popup DailyRewardPopup", LostRun());
+		Assert.Contains("popup DailyRewardPopup", LostRun());
 		Assert.Contains("BackCloseButton is disabled", game.Run("click DailyRewardPopup.OnBackClicked"));
 		// The prize popup shows the prize, and the coins grow by it (or the item is owned).
 		void Spin()
@@ -178,52 +152,52 @@ public class ServicesTests : IDisposable
 	[Fact]
 	public void RatePopupAfterARecordOnceEnoughPlaysThenAnotherDayOrNeverAfterRating()
 	{
-		using var game = Start();
+		using var game = OnMainScreen();
 		DailyRewardTaken();
 		PlayerData.TotalPlaysCount = 3;
-		Play(game, 1);
+		LostRun(1);
 		Assert.DoesNotContain("popup RateGamePopup", CloseRecord(game));
-		Play(game, 2);
+		LostRun(2);
 		Assert.Contains("popup RateGamePopup", CloseRecord(game));
 		game.Run("wait 1", "click RateGamePopup.OnCloseClicked", "wait 1");
-		Play(game, 3);
+		LostRun(3);
 		Assert.DoesNotContain("popup RateGamePopup", CloseRecord(game));
 		PlayerData.RateGameTime = DateTime.Now.AddDays(-1);
-		Play(game, 4);
+		LostRun(4);
 		Assert.Contains("popup RateGamePopup", CloseRecord(game));
 		Assert.DoesNotContain("popup RateGamePopup", game.Run("wait 1", "click RateGamePopup.OnRateClicked", "wait 1", "dump"));
 		Assert.Contains("Application.OpenURL: market://details?id=com.privito.circle", log.ToString());
-		Play(game, 5);
+		LostRun(5);
 		Assert.DoesNotContain("popup RateGamePopup", CloseRecord(game));
 	}
 
 	[Fact]
 	public void SubscriptionPopupFromItsButtonAndByItselfAfterTenPlaysButNotOnAFirstLaunch()
 	{
-		using var game = Start();
+		using var game = OnMainScreen();
 		var popup = game.Run("click MainScreen.OnSubscribeClicked", "wait 1", "dump");
 		Assert.Contains("DescriptionText: No ads, special players and themes, and 200 coins every day.", popup);
 		Assert.Contains("IAPPriceText: Free trial, then", popup);
 		game.Run("click SubscriptionDiamondPopup.OnCloseClicked", "wait 1");
 		DailyRewardTaken();
 		PlayerData.TotalPlaysCount = 9;
-		Assert.DoesNotContain("popup SubscriptionDiamondPopup", Play(game));
+		Assert.DoesNotContain("popup SubscriptionDiamondPopup", LostRun());
 		game.Relaunch();
 		game.Run("wait 1");
-		Assert.Contains("popup SubscriptionDiamondPopup", Play(game));
+		Assert.Contains("popup SubscriptionDiamondPopup", LostRun());
 	}
 
 	[Fact]
 	public void ServerConfigIsDownloadedAndCachedElseTheCacheElseDefaults()
 	{
 		ServeConfig();
-		using var game = Start();
+		using var game = OnMainScreen();
 		var served = File.ReadAllText(Path.Combine(ConfigServerFolder(), "config.json"));
 		Assert.Equal(6, TestGame.Get<ServerConfig>().Config.Game.RateGamePlaysCount);
 		Assert.Equal(served, PlayerPrefs.GetString("ServerConfig"));
 		Assert.Contains("CrossPromoButtonText: +150", game.Run("dump"));
 
-		NoConfigServer();
+		TestGame.NoConfigServer();
 		game.Relaunch();
 		game.Run("wait 1");
 		Assert.True(TestGame.Get<ServerConfig>().ConfigUpdated);
@@ -241,7 +215,7 @@ public class ServicesTests : IDisposable
 	public void CrossPromoButtonOpensEachGameOnceForItsCoins()
 	{
 		ServeConfig();
-		using var game = Start();
+		using var game = OnMainScreen();
 		Assert.Contains("CrossPromoButtonText: +150", game.Run("dump"));
 		var popup = game.Run("click MainScreen.OnCrossPromoButtonClicked", "wait 1", "dump");
 		Assert.Contains("Description: Install this game and get 150 coins!", popup);
@@ -261,12 +235,12 @@ public class ServicesTests : IDisposable
 	[Fact]
 	public void LeaderboardsOpenAndArcadeAndHellScoresAreReported()
 	{
-		using var game = Start("HellUnlocked");
+		using var game = OnMainScreen("HellUnlocked");
 		game.Run("click MainScreen.OnLeaderboardsClicked", "wait 1");
 		Assert.Contains("PlayGames: ShowLeaderboardUI", log.ToString());
-		Play(game, 3, "OnSmallArcadeClicked");
+		LostRun(3, "OnSmallArcadeClicked");
 		CloseRecord(game);
-		Play(game, 2, "OnMainHellClicked");
+		LostRun(2, "OnMainHellClicked");
 		Assert.Contains("PlayGames: ReportScore " + GPGSIds.leaderboard + " 3", log.ToString());
 		Assert.Contains("PlayGames: ReportScore " + GPGSIds.leaderboard_hell + " 2", log.ToString());
 	}
@@ -274,7 +248,7 @@ public class ServicesTests : IDisposable
 	[Fact]
 	public void PauseAndQuitScheduleNotificationsAtDaytimeAndResumeCancelsThem()
 	{
-		using var game = Start();
+		using var game = OnMainScreen();
 		var scheduled = AndroidNotificationsModuleImpl.Scheduled;
 		game.Run("pause");
 		Assert.Equal(new[] { 1000 }, scheduled.Keys);
@@ -297,20 +271,20 @@ public class ServicesTests : IDisposable
 	[Fact]
 	public void BannerOnTheMainScreenAndAFullscreenAdBetweenRunsByCountAndInterval()
 	{
-		using var game = Start();
+		using var game = OnMainScreen();
 		Assert.True(Appodeal.BannerVisible);
 		DailyRewardTaken();
 		PlayerData.TotalPlaysCount = 3;
 		int Shown() => log.ToString().Split("Appodeal: show 1 ").Length - 1;
-		Play(game);
+		LostRun();
 		Assert.Equal(0, Shown());
-		Assert.Contains("screen MainScreen", Play(game));
+		Assert.Contains("screen MainScreen", LostRun());
 		Assert.Equal(1, Shown());
 		Assert.InRange((DateTime.Now - PlayerData.AdLastTime).TotalSeconds, 0, 30);
-		Play(game);
+		LostRun();
 		Assert.Equal(1, Shown());
 		PlayerData.AdLastTime = DateTime.Now.AddSeconds(-61);
-		Play(game);
+		LostRun();
 		Assert.Equal(2, Shown());
 	}
 }

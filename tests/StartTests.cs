@@ -2,6 +2,7 @@ using AppodealAds.Unity.Api;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static RunPlayer;
 
 public class StartTests
 {
@@ -37,8 +38,7 @@ public class StartTests
 	[Fact]
 	public void MainScreenShowsPlayerStateAndSwitchesToHellAt66()
 	{
-		using var game = new TestGame();
-		game.Run("wait 1", "click PrivacyPolicyPopup.OnCloseClicked", "wait 1");
+		using var game = OnMainScreen();
 		PlayerData.CoinsCount = 120;
 		PlayerData.LastScore = 12;
 		PlayerData.ArcadeRecordScore = 65;
@@ -78,8 +78,7 @@ public class StartTests
 	[Fact]
 	public void SettingsRestoreSoundMusicAndHelp()
 	{
-		using var game = new TestGame();
-		game.Run("wait 1", "click PrivacyPolicyPopup.OnCloseClicked", "wait 1");
+		using var game = OnMainScreen();
 		var output = game.Run("click MainScreen.OnSettingsClicked", "wait 1", "click SettingsPopup.OnRestoreClicked", "wait 1", "dump");
 		Assert.Contains("popup SettingsPopup", output);
 		Assert.Contains("popup MessagePopup", output);
@@ -130,8 +129,8 @@ public class StartTests
 	[Fact]
 	public void DeveloperAddCoinsOnlyInDeveloperBuild()
 	{
-		using var game = new TestGame("DeveloperBuild");
-		Assert.Contains("CoinsText: 500", game.Run("wait 1", "click PrivacyPolicyPopup.OnCloseClicked", "wait 1", "click MainScreen.DeveloperAddCoins", "dump"));
+		using var game = OnMainScreen("DeveloperBuild");
+		Assert.Contains("CoinsText: 500", game.Run("click MainScreen.DeveloperAddCoins", "dump"));
 		game.Relaunch();
 		game.Run("wait 1", "click MainScreen.DeveloperAddCoins");
 		Assert.Equal(500, PlayerData.CoinsCount);

@@ -1,12 +1,12 @@
 using UnityEngine;
 using Xunit;
+using static RunPlayer;
 
 public class TasksTests
 {
 	private static TestGame WithTask(int number)
 	{
-		var game = new TestGame();
-		game.Run("wait 1", "click PrivacyPolicyPopup.OnCloseClicked", "wait 1");
+		var game = OnMainScreen();
 		PlayerData.TutorialCompleted = true;
 		PlayerData.ArcadeRecordScore = 50;
 		PlayerData.HellRecordScore = 50;
@@ -19,33 +19,28 @@ public class TasksTests
 	private static AbstractTask[] Tasks => ((Transform)SceneTools.Get(TestGame.Get<TasksManager>(), "TasksContainer")).GetComponentsInChildren<AbstractTask>();
 
 	/// <summary>A run that scores and collects the given counts, is lost and not continued; returns the main screen's dump.</summary>
-	private static string PlayRun(TestGame game, bool hell, int score, int coins)
+	private static string PlayRun(bool hell, int score, int coins)
 	{
 		var main = ViewManager.GetScreen<MainScreen>();
 		if (hell)
 			main.LaunchHell();
 		else
 			main.LaunchArcade();
-		var gm = TestGame.Get<GameManager>();
-		for (var i = 0; i < 300 && gm.GameState != GameState.Playing; i++)
-			game.Run("wait 0.02");
-		for (var i = 0; i < score; i++)
-			gm.IncreasePlayerScore();
+		WaitPlaying();
 		for (var i = 0; i < coins; i++)
-			gm.CollectCoin();
-		gm.LoseGame(LoseCause.EnemyCollide, false);
-		return game.Run("wait 1", "click ContinueGamePopup.OnCloseClicked", "wait 2", "dump");
+			Game.CollectCoin();
+		return Lose(score);
 	}
 
 	[Fact]
 	public void ScoreTaskCountsBestArcadeRunThenRewardsAndStartsNext()
 	{
 		using var game = WithTask(1);
-		Assert.Contains("ProgressBarText: Score 10 points in one arcade run (6/10)", PlayRun(game, false, 6, 2));
-		Assert.Contains("(6/10)", PlayRun(game, false, 5, 0));
-		Assert.Contains("(6/10)", PlayRun(game, true, 12, 0));
+		Assert.Contains("ProgressBarText: Score 10 points in one arcade run (6/10)", PlayRun(false, 6, 2));
+		Assert.Contains("(6/10)", PlayRun(false, 5, 0));
+		Assert.Contains("(6/10)", PlayRun(true, 12, 0));
 
-		var output = PlayRun(game, false, 12, 0);
+		var output = PlayRun(false, 12, 0);
 		Assert.Contains("popup TaskCompletedPopup", output);
 		Assert.Equal(10, PlayerData.GetTaskData("Task1"));
 		Assert.Equal(TaskState.Completed, PlayerData.GetTaskState("Task1"));
@@ -58,14 +53,14 @@ public class TasksTests
 	public void CoinsTaskSumsRunsAndMissionsUnlockerUnlocksMissions()
 	{
 		using var game = WithTask(2);
-		Assert.Contains("(20/30)", PlayRun(game, false, 0, 20));
-		Assert.Contains("(20/30)", PlayRun(game, true, 0, 20));
-		Assert.Contains("popup TaskCompletedPopup", PlayRun(game, false, 0, 15));
+		Assert.Contains("(20/30)", PlayRun(false, 0, 20));
+		Assert.Contains("(20/30)", PlayRun(true, 0, 20));
+		Assert.Contains("popup TaskCompletedPopup", PlayRun(false, 0, 15));
 		Assert.True(PlayerData.IsPlayerPurchased("GreenBall"));
 		Assert.Equal(55, PlayerData.CoinsCount);
 		Assert.Contains("Complete the tasks to unlock missions.", game.Run("back", "wait 1", "click MainScreen.OnSmallMissionsClicked", "wait 1", "dump"));
 
-		Assert.Contains("popup TaskCompletedPopup", PlayRun(game, false, 15, 0));
+		Assert.Contains("popup TaskCompletedPopup", PlayRun(false, 15, 0));
 		game.Run("back", "wait 1");
 		Assert.True(PlayerData.MissionsUnlocked);
 		Assert.True(PlayerData.IsThemePurchased("BlueSimple"));

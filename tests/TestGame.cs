@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -13,6 +14,16 @@ using Xunit;
 public sealed class TestGame : IDisposable
 {
 	private static readonly string PrefsFile = Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + Environment.ProcessId + ".json");
+
+	/// <summary>
+	/// No config server (the default between tests) unless a test serves one before its launch: the
+	/// download fails at once and the game keeps its defaults (or its cache).
+	/// </summary>
+	[ModuleInitializer]
+	public static void NoConfigServer()
+	{
+		Environment.SetEnvironmentVariable("WWW_URL_REWRITE", "https://games.example/=" + Path.Combine(Path.GetTempPath(), "no-config-server"));
+	}
 
 	public TestGame(params string[] buildFlags)
 	{
@@ -40,9 +51,7 @@ public sealed class TestGame : IDisposable
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		Application.QuitRequested = false;
 		UnityEngine.Random.InitState(1);
-		Scene.Build(buildFlags);
-		UnityHost.Step(1f / 60f);
-		UnityHost.SendMessageToAll("OnApplicationFocus", true);
+		Host.Launch(buildFlags);
 	}
 
 	/// <summary>
@@ -50,10 +59,7 @@ public sealed class TestGame : IDisposable
 	/// </summary>
 	public string Run(params string[] commands)
 	{
-		var output = new StringWriter();
-		foreach (var command in commands)
-			Host.Execute(command, output);
-		return output.ToString();
+		return RunPlayer.Do(commands);
 	}
 
 	public static T Get<T>() where T : MonoBehaviour
@@ -65,5 +71,6 @@ public sealed class TestGame : IDisposable
 	{
 		UnityHost.Reset();
 		File.Delete(PrefsFile);
+		NoConfigServer();
 	}
 }

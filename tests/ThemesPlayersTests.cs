@@ -2,16 +2,10 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static RunPlayer;
 
 public class ThemesPlayersTests
 {
-	private static TestGame OnMainScreen()
-	{
-		var game = new TestGame();
-		game.Run("wait 1", "click PrivacyPolicyPopup.OnCloseClicked", "wait 1");
-		return game;
-	}
-
 	[Fact]
 	public void ThemesPopupChoosesAndBuysAndMainScreenIconFollows()
 	{
@@ -46,10 +40,13 @@ public class ThemesPlayersTests
 		Assert.Equal("PurpleBall", PlayerData.DefaultPlayerId);
 		Assert.NotEqual(Color.white, icon.color);
 
-		// A subscription player without the subscription falls back to the default player.
+		// A subscription player and theme without the subscription fall back to the defaults.
 		PlayerData.DefaultPlayerId = "MadChicken";
+		PlayerData.DefaultThemeId = "StarNightTexture";
 		game.Relaunch();
 		game.Run("wait 1");
+		Assert.Equal("PurpleBall", PlayerData.DefaultPlayerId);
+		Assert.Equal("YellowSimple", PlayerData.DefaultThemeId);
 		Assert.NotEqual(Color.white, ((Image)SceneTools.Get(ViewManager.GetScreen<MainScreen>(), "PlayerIcon")).color);
 		Assert.Equal("PurpleBall", TestGame.Get<ThemesPlayersManager>().GetCurrentPlayer(null).PlayerId);
 	}
