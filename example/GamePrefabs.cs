@@ -62,6 +62,12 @@ public static class GamePrefabs
 	{
 		BaseEnemy enemy = CreateRingObject<BaseEnemy>(type.ToString(), type == EnemyType.BallNormal ? GameSettings.CircleEnemyStandartAngleSize : GameSettings.SawEnemyStandartAngleSize);
 		Set(enemy, "Type", type);
+		if (type == EnemyType.OneSidedSawPendulum || type == EnemyType.TwoSidedSawPendulum)
+		{
+			// The saw's looped swing animation, whose radius parameter AnimatorFix sets.
+			Set(enemy.gameObject.AddComponent<AnimatorFix>(), "Objct", enemy);
+			Fill(enemy.gameObject);
+		}
 		return enemy;
 	}
 
