@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -83,10 +82,6 @@ public static class Host
 		}
 		catch (Exception e)
 		{
-			if (e is TargetInvocationException && e.InnerException != null)
-			{
-				e = e.InnerException;
-			}
 			output.WriteLine("error: " + e.GetType().Name + ": " + e.Message);
 			Console.Error.WriteLine(e);
 		}
@@ -96,8 +91,10 @@ public static class Host
 		}
 	}
 
-	/// <summary>`Component[#N].Method [argument]`: the call a UI control makes on the Nth active component of
-	/// that type; dropped while the screen is locked or when the control wired to it cannot be pressed.</summary>
+	/// <summary>`Component[#N].Method [argument]`: presses the UI button (or sets the toggle to the argument) that
+	/// calls Method on the Nth active component of that type; dropped while the screen is locked, when no
+	/// control calls it, or when every such control is inactive, disabled, not interactable or covered by the
+	/// top open popup.</summary>
 	private static void Click(string spec, TextWriter output)
 	{
 		var parts = (spec ?? string.Empty).Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
@@ -128,61 +125,44 @@ public static class Host
 			output.WriteLine("dropped: no active " + typeName + " #" + index);
 			return;
 		}
-
-		var argument = parts.Length > 1 ? parts[1] : null;
-		var method = target.GetType()
-			.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-			.Where(m => m.Name == methodName)
-			.Select(m => (m, p: m.GetParameters()))
-			.Where(x => argument == null ? x.p.All(p => p.IsOptional) : x.p.Length >= 1 && x.p.Skip(1).All(p => p.IsOptional))
-			.Where(x => x.p.Length <= 1)
-			.Select(x => x.m)
-			.FirstOrDefault();
-		if (method == null)
+		var controls = SceneTools.SceneObjects().SelectMany(Controls)
+			.Where(c => Enumerable.Range(0, c.call.GetPersistentEventCount())
+				.Any(i => c.call.GetPersistentTarget(i) == (UnityEngine.Object)target && c.call.GetPersistentMethodName(i) == methodName))
+			.ToList();
+		if (controls.Count == 0)
 		{
-			output.WriteLine("error: " + typeName + " has no method " + methodName + " with " + (argument == null ? "no" : "one") + " argument");
+			output.WriteLine("dropped: no control calls " + typeName + "." + methodName);
 			return;
 		}
-
 		if (ScreenLock.Instance.IsActive)
 		{
 			output.WriteLine("dropped: screen locked");
 			return;
 		}
-		var controls = SceneTools.SceneObjects().SelectMany(Controls)
-			.Where(c => Enumerable.Range(0, c.call.GetPersistentEventCount())
-				.Any(i => c.call.GetPersistentTarget(i) == (UnityEngine.Object)target && c.call.GetPersistentMethodName(i) == methodName))
-			.Select(c => c.control)
-			.ToList();
-		if (controls.Count > 0 && !controls.Any(c => c.gameObject.activeInHierarchy && c.enabled && c.interactable))
+
+		var top = ((List<BasePopup>)SceneTools.Get(ViewManager.Instance, "openPopups")).LastOrDefault();
+		string Blocked(Selectable c) => !c.gameObject.activeInHierarchy ? "inactive" : !c.enabled ? "disabled" : !c.interactable ? "not interactable"
+			: top != null && !SceneTools.Hierarchy(top.transform).Contains(c.gameObject) ? "covered by " + top.GetType().Name : null;
+		var pressed = controls.FirstOrDefault(c => Blocked(c.control) == null);
+		if (pressed.control == null)
 		{
-			var c = controls[0];
-			output.WriteLine("dropped: " + c.name + " is " + (!c.gameObject.activeInHierarchy ? "inactive" : !c.enabled ? "disabled" : "not interactable"));
+			output.WriteLine("dropped: " + controls[0].control.name + " is " + Blocked(controls[0].control));
 			return;
 		}
-
-		var parameters = method.GetParameters();
-		var args = parameters.Select(p => p.DefaultValue).ToArray();
-		if (argument != null)
+		if (pressed.call is UnityEvent<bool> toggle)
 		{
-			args[0] = Convert(argument, parameters[0].ParameterType);
+			toggle.Invoke(bool.Parse(parts.Length > 1 ? parts[1] : throw new ArgumentException("a toggle is set to true or false")));
 		}
-		method.Invoke(target, args);
+		else
+		{
+			((UnityEvent)pressed.call).Invoke();
+		}
 	}
 
 	/// <summary>The UI controls of an object with the event that calls their listeners.</summary>
 	private static IEnumerable<(Selectable control, UnityEventBase call)> Controls(GameObject go) =>
 		go.GetComponents<Button>().Select(b => ((Selectable)b, (UnityEventBase)b.onClick))
 			.Concat(go.GetComponents<Toggle>().Select(t => ((Selectable)t, (UnityEventBase)t.onValueChanged)));
-
-	private static object Convert(string text, Type type)
-	{
-		if (type.IsEnum)
-		{
-			return Enum.Parse(type, text, true);
-		}
-		return type == typeof(string) ? text : System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
-	}
 
 	private static void Dump(TextWriter output)
 	{
@@ -217,8 +197,10 @@ public static class Host
 		output.WriteLine("  ring " + ring.IndexFromStart);
 		foreach (var item in ring.GetRingObjects<RingObject>())
 		{
-			output.WriteLine(string.Format(CultureInfo.InvariantCulture, "    {0} {1} angle {2:0.#} size {3:0.#}",
-				item.GetType().Name, item.RingRadiusType, item.AnglePosition, item.ActualAngleSize));
+			var fix = item.GetComponent<AnimatorFix>();
+			output.WriteLine(string.Format(CultureInfo.InvariantCulture, "    {0} {1} angle {2:0.#} size {3:0.#}{4}",
+				item.GetType().Name, item.RingRadiusType, item.AnglePosition, item.ActualAngleSize,
+				fix != null ? " animator radius " + ((Animator)SceneTools.Get(fix, "Animator")).GetInteger("Radius") : string.Empty));
 		}
 	}
 

@@ -72,7 +72,7 @@ public static class Scene
 		BuildTasks(Add<TasksManager>("TasksManager"), themes, players);
 
 		var screenLock = Add<ScreenLock>("ScreenLock");
-		var game = BuildViews(Add<ViewManager>("ViewManager"), audio);
+		var game = BuildViews(Add<ViewManager>("ViewManager"), audio, build);
 
 		GamePrefabs.SetupGameManager(Add<GameManager>("GameManager"));
 		var tutorial = Add<TutorialManager>("TutorialManager");
@@ -320,7 +320,7 @@ public static class Scene
 		unlocker.RewardTheme = themes["BlueSimple"];
 	}
 
-	private static GameScreen BuildViews(ViewManager manager, AudioManager audio)
+	private static GameScreen BuildViews(ViewManager manager, AudioManager audio, BuildSettings build)
 	{
 		var size = new Vector2(Screen.width, Screen.height);
 		T View<T>(Type type) where T : Component
@@ -339,6 +339,7 @@ public static class Scene
 		Set(manager, "Popups", popups);
 
 		var main = (MainScreen)screens[0];
+		Wire(main, "Background", "OnBackgroundClicked");
 		Nest(main, "MainArcadeButtonBlock", "MainArcadeButton");
 		Nest(main, "MainHellButtonBlock", "MainHellButton");
 		Nest(main, "LastScoreBlock", "LastScoreText");
@@ -354,6 +355,15 @@ public static class Scene
 		Wire(main, "NoAdsButton", "OnNoAdsClicked");
 		Wire(main, "SubscribeButton", "OnSubscribeClicked");
 		Wire(main, "CrossPromoButton", "OnCrossPromoButtonClicked");
+		Slot(main, "PlayerIcon", Wire(main, "ThemesButton", "OnThemesClicked").transform);
+		var missions = Wire(main, "SmallMissionsButton", "OnSmallMissionsClicked").transform;
+		Slot(main, "SmallMissionsPlayImage", missions);
+		Slot(main, "SmallMissionsLockImage", missions);
+		Wire(main, "SettingsButton", "OnSettingsClicked");
+		Wire(main, "HelpButton", "OnHelpClicked");
+		Wire(main, "LeaderboardsButton", "OnLeaderboardsClicked");
+		Wire(main, "DeveloperAddCoinsButton", "DeveloperAddCoins");
+		Wire(main, "DeveloperSwitchABButton", "DeveloperSwitchAB");
 		Set(main, "BrushColor", new Color(0.55f, 0.3f, 0.85f));
 		Set(Slot(main, "RecordTextEqualer").GetComponent<TextEqualer>(), "Texts", new List<Text>
 		{
@@ -367,6 +377,7 @@ public static class Scene
 		Nest(game, "MainScreenUI", "FakeArcadeBlock", "FakeMissionBlock");
 		Off(game, "PauseOverlay", "ActiveTaskBlock", "FakeArcadeBlock", "FakeMissionBlock");
 		Wire(game, "PauseOverlay", "ResumeFromPause");
+		Wire(game, "GodModeButton", "GodModeClicked").transform.SetParent(Slot(game, "GameUIBlock").transform, false);
 		foreach (var block in new[] { "FakeArcadeBlock", "FakeMissionBlock" })
 		{
 			var fake = (GameScreenFakeMainBlock)Get(game, block);
@@ -391,11 +402,31 @@ public static class Scene
 				var closable = !(popup is RecordPopup || popup is ContinueGamePopup || popup is RateGamePopup || popup is BaseRewardPopup || popup is DailyRewardPopup);
 				Wire(popup, "Background", "OnCloseClicked").enabled = closable;
 			}
+			else
+			{
+				Wire(popup, "CloseButton", "OnCloseClicked");
+			}
 			switch (popup)
 			{
-				case StaticTutorialPopup p:
-					Wire(p, "CloseButton", "OnCloseClicked");
-					Wire(p, "CloseButton", "OnBackClicked");
+				case PrivacyPolicyPopup p:
+					Wire(p, "PrivacyPolicyButton", "OnPrivacyPolicyClick");
+					break;
+				case SettingsPopup p:
+					Wire(p, "RestoreButton", "OnRestoreClicked");
+					foreach (var name in new[] { "Sound", "Music" })
+					{
+						var toggle = Add<Toggle>(name + "Toggle", p.transform);
+						toggle.onValueChanged.AddListener((UnityAction<bool>)Delegate.CreateDelegate(typeof(UnityAction<bool>), audio, "OnOff" + name));
+					}
+					break;
+				case ContinueGamePopup p:
+					Slot(p, "ButtonOutlineImage", Wire(p, "PlayButton", "OnPlayClicked").transform);
+					break;
+				case CrossPromoPopup p:
+					Wire(p, "OpenButton", "OnOpenClicked");
+					break;
+				case RateGamePopup p:
+					Wire(p, "RateButton", "OnRateClicked");
 					break;
 				case DailyRewardPopup p:
 					Nest(p, "PrizeLineBlock", "PrizeLineMover");
@@ -404,6 +435,10 @@ public static class Scene
 					Wire(p, "BackCloseButton", "OnBackClicked");
 					Wire(p, "PlayButton", "OnPlayClicked");
 					Set(p, "DailyRewardPrizeBlockPrefab", Prefab<DailyRewardPrizeBlock>("DailyRewardPrizeBlock", false).gameObject);
+					// The developer's respin, after the come-tomorrow message.
+					var respin = Wire(p, "RespinButton", "OnRespinClicked");
+					respin.transform.SetParent(Slot(p, "ComeTomorrowBlock").transform, false);
+					respin.gameObject.SetActive(build.DeveloperBuild);
 					break;
 				case DailyRewardPrizePopup p:
 					Wire(p, "OneMoreTimeButton", "OnOneMoreClicked");
@@ -433,14 +468,9 @@ public static class Scene
 					Set(item, "CompletedColor", new Color(0.4f, 0.85f, 0.4f));
 					Set(p, "MissionItemPrefab", item.gameObject);
 					break;
-				case SettingsPopup p:
-					foreach (var name in new[] { "Sound", "Music" })
-					{
-						var toggle = Add<Toggle>(name + "Toggle", p.transform);
-						toggle.onValueChanged.AddListener((UnityAction<bool>)Delegate.CreateDelegate(typeof(UnityAction<bool>), audio, "OnOff" + name));
-					}
-					break;
 				case ThemesPopup p:
+					Wire(p, "ThemesTabButton", "OnThemesTabClicked");
+					Wire(p, "PlayersTabButton", "OnPlayersTabClicked");
 					Set(p, "ThemeItemPrefab", Prefab<ThemeItem>("ThemeItem").gameObject);
 					Set(p, "PlayerItemPrefab", Prefab<PlayerItem>("PlayerItem").gameObject);
 					break;
@@ -479,10 +509,12 @@ public static class Scene
 		}
 	}
 
-	/// <summary>A Button on the object of the field (or on the owner's own object) whose click calls the owner's method.</summary>
+	/// <summary>A Button on the object of the field, or of a child of that name when the owner has no such field (or on the
+	/// owner's own object), whose click calls the owner's method.</summary>
 	private static Button Wire(Component owner, string field, string method)
 	{
-		var go = field != null ? Slot(owner, field) : owner.gameObject;
+		var go = field == null ? owner.gameObject : Has(owner, field) ? Slot(owner, field)
+			: owner.transform.Cast<Transform>().FirstOrDefault(t => t.name == field)?.gameObject ?? Child(field, owner.transform);
 		var button = go.GetComponent<Button>() ?? go.AddComponent<Button>();
 		button.onClick.AddListener((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), owner, method));
 		return button;

@@ -25,7 +25,7 @@ public class AudioManager : Singleton<AudioManager>
     {
         soundSource.volume = soundPower;
         musicSource.volume = musicPower;
-
+        OnMusicStateChanged += () => { if (!GetOn("Music")) StopMusic(); };
     }
 
     public void PlaySound(SoundType sound)

@@ -228,9 +228,14 @@ public class GameManager : Singleton<GameManager>
 		for (int i = 0; i < enemies.Count; i++)
 		{
 			EnemyType type = enemies[i];
-			BaseEnemy enemy = Instantiate(GetEnemyPrefab(type));
+			// Placed before it is first enabled, so AnimatorFix reads the side it stands on.
+			BaseEnemy prefab = GetEnemyPrefab(type);
+			prefab.gameObject.SetActive(false);
+			BaseEnemy enemy = Instantiate(prefab);
+			prefab.gameObject.SetActive(true);
 			enemy.InitEnemy(level.GetSettingsForEnemyType(type));
 			enemy.Place(ring, type == EnemyType.TwoSidedSawPendulum ? RingRadiusType.Base : RandomSide(), start + 360f * i / enemies.Count);
+			enemy.gameObject.SetActive(true);
 		}
 	}
 

@@ -418,8 +418,8 @@ public class MainScreen : BaseScreen
         if (PlayerData.MissionsUnlocked && !PlayerData.MissionsHighlightShowed)
         {
             MissionsHighlight.SetActive(true);
+            PlayerData.MissionsHighlightShowed = true;
         }
-        PlayerData.MissionsHighlightShowed = true;
     }
 
     public void HideAllHighlights()

@@ -4,12 +4,6 @@ using static RunPlayer;
 
 public class GameRulesTests
 {
-	/// <summary>A static saw on the player's wall just ahead of it.</summary>
-	private static void SawAhead()
-	{
-		PlaceEnemy(EnemyType.OneSidedSawStatic, Player.RingRadiusType, Player.AnglePosition + 3f * (int)Player.RingMovingDirection);
-	}
-
 	[Fact]
 	public void CollisionNeedsOverlapAndASharedSide()
 	{
@@ -78,13 +72,18 @@ public class GameRulesTests
 		Assert.Contains(sizes, s => s.Item2 > 0f);
 		Lose();
 
-		// Mission5: holes open once the player has been on their ring for the delay.
+		// Mission5: holes open once the player has been on their ring for the delay; a jump onto a
+		// closed one is a plain jump.
 		Do("back", "wait 1");
 		StartMission(5, godMode: true);
-		var own = Game.PlayerRing.GetExternalHoles().First();
-		var next = Game.PlayerRing.PreviousRing.GetExternalHoles().First();
+		var ring = Game.PlayerRing;
+		var own = ring.GetExternalHoles().First();
+		var next = ring.PreviousRing.GetExternalHoles().First();
 		Assert.Equal(0f, own.ActualAngleSize);
-		Do("wait 1.5");
+		Player.SetPosition(own.AnglePosition + 3f * (int)Player.RingMovingDirection);
+		Do("tap", "wait 0.2");
+		Assert.Equal((ring, RingRadiusType.External, 0), (Game.PlayerRing, Player.RingRadiusType, Game.PlayerScore));
+		Do("wait 1.3");
 		Assert.True(own.ActualAngleSize > 30f);
 		Assert.Equal(0f, next.ActualAngleSize);
 		Lose();

@@ -27,7 +27,7 @@ public class MissionTests
 		Assert.Contains("RewardCoinsText: 150", screen);
 		Assert.Equal(150, PlayerData.CoinsCount);
 		Assert.True(PlayerData.IsMissionCompleted("Mission1"));
-		var item = ViewManager.GetPopup<MissionsPopup>().GetComponentsInChildren<MissionItem>().First();
+		var item = SceneTools.Hierarchy(ViewManager.GetPopup<MissionsPopup>().transform).Select(go => go.GetComponent<MissionItem>()).First(i => i != null);
 		Assert.Equal(SceneTools.Get(item, "CompletedColor"), ((UnityEngine.UI.Image)SceneTools.Get(item, "BackImage")).color);
 	}
 

@@ -24,7 +24,7 @@ public class RunEndTests
 
 		Do("wait 1", "click RecordPopup.OnCloseClicked", "wait 1");
 		Start("OnMainArcadeClicked");
-		screen = Lose(1, animate: true);
+		screen = Lose(1);
 		Assert.Contains("LastScoreText: 1", screen);
 		Assert.Contains("ArcadeRecordScoreText: 2", screen);
 		Assert.DoesNotContain("popup RecordPopup", screen);
@@ -44,15 +44,16 @@ public class RunEndTests
 		using var game = OnMainScreen();
 		ServerConfig.Instance.Config.Game.ContinueGameUnlimited = unlimited;
 		Start("OnMainArcadeClicked");
-		Game.IncreasePlayerScore();
+		Assert.True(Play(10f, () => Game.PlayerScore == 1));
+		Die();
 		var ring = Game.PlayerRing;
-		Game.LoseGame(LoseCause.EnemyCollide, true);
 		Do("wait 1", "click ContinueGamePopup.OnPlayClicked", "wait 1.5");
 		Assert.True(Playing);
 		Assert.True(Player.IsGodMode);
 		Assert.Equal((ring, 1), (Game.PlayerRing, Game.PlayerScore));
 
-		Game.LoseGame(LoseCause.EnemyCollide, true);
+		Assert.True(Play(5f, () => !Player.IsGodMode, jump: false));
+		Die();
 		var screen = Do("wait 1", "dump");
 		Assert.Equal(unlimited, screen.Contains("popup ContinueGamePopup"));
 		if (unlimited)
@@ -64,9 +65,9 @@ public class RunEndTests
 	[Fact]
 	public void HellRunKeepsItsOwnRecord()
 	{
-		using var game = OnMainScreen("HellUnlocked");
-		Start("OnMainHellClicked");
-		var screen = Lose(3, animate: true);
+		using var game = OnMainScreen("HellUnlocked", "DeveloperBuild");
+		Start("OnMainHellClicked", godMode: true);
+		var screen = Lose(3);
 		Assert.Contains("HellRecordScoreText: 3", screen);
 		Assert.Contains("RecordScoreText: 3", screen);
 		Assert.True(((UnityEngine.GameObject)SceneTools.Get(ViewManager.GetPopup<RecordPopup>(), "HornsImage")).activeSelf);
@@ -96,13 +97,14 @@ public class RunEndTests
 	[Fact]
 	public void TaskOverlayAtTheStartAndItsRewardPopupOnReturn()
 	{
-		using var game = OnMainScreen();
+		using var game = OnMainScreen("DeveloperBuild");
 		Do("click MainScreen.OnMainArcadeClicked", "wait 4.5", "click StaticTutorialPopup.OnCloseClicked", "wait 2");
 		var task = SmartLocalization.LanguageManager.Instance.GetTextValue("tasks_Task1_Desc").Replace("{0}", "10");
 		Assert.Contains("ActiveTaskText: " + task, Do("dump"));
 		Assert.DoesNotContain("ActiveTaskText", Do("wait 4", "dump"));
 
-		Lose(10, animate: true);
+		Do("click GameScreen.GodModeClicked");
+		Lose(10);
 		var screen = Do("wait 1", "click RecordPopup.OnCloseClicked", "wait 1", "dump");
 		Assert.Contains("popup TaskCompletedPopup", screen);
 		Assert.Contains("RewardCoinsText: 100", screen);
@@ -134,13 +136,14 @@ public class RunEndTests
 	[Fact]
 	public void AdaptiveArcadeStageRisesOnAGoodScoreUpToTheLastLevel()
 	{
-		using var game = OnMainScreen();
+		using var game = OnMainScreen("DeveloperBuild");
 		PlayerData.ABArcadeTestState = ABArcadeTestState.Adaptive;
-		foreach (var (score, stage) in new[] { (GameSettings.ABArcadeTestAdaptiveScore - 1, 0), (GameSettings.ABArcadeTestAdaptiveScore, 1), (50, 1) })
+		var score = GameSettings.ABArcadeTestAdaptiveScore;
+		foreach (var (runScore, stage) in new[] { (score - 1, 0), (score, 1), (score, 1) })
 		{
-			Start("OnMainArcadeClicked");
+			Start("OnMainArcadeClicked", godMode: true);
 			Assert.Equal("ArcadeAdaptive" + (PlayerData.ABArcadeTestAdaptiveStage + 1), GameManager.LevelSettings.name);
-			Lose(score);
+			Lose(runScore);
 			Assert.Equal(stage, PlayerData.ABArcadeTestAdaptiveStage);
 			Do("back", "wait 1");
 		}

@@ -55,19 +55,38 @@ public static class RunPlayer
 			Do("click GameScreen.GodModeClicked");
 	}
 
-	/// <summary>The run lost (an enemy) at that score, scored point by point; the continue is declined.</summary>
-	public static string Lose(int score = 0, bool animate = false)
+	/// <summary>
+	/// Plays through holes up to that score (god mode, where the build has it, keeps the level's
+	/// enemies away), then meets an enemy with god mode off; the continue is declined.
+	/// </summary>
+	public static string Lose(int score = 0)
 	{
-		for (var i = 0; i < score; i++)
-			Game.IncreasePlayerScore();
-		Game.LoseGame(LoseCause.EnemyCollide, animate);
+		if (!Play(score * 10f, () => Game.PlayerScore >= score))
+			throw new TimeoutException("score " + score + " not reached");
+		Die();
 		return Decline();
+	}
+
+	/// <summary>Frames until the player meets a saw put just ahead of it on its wall.</summary>
+	public static void Die()
+	{
+		if (Game.IsGodMode)
+			Do("click GameScreen.GodModeClicked");
+		Play(2f, () => Player.RingRadiusType != RingRadiusType.Base, jump: false);
+		SawAhead();
+		Play(2f, () => !Playing, jump: false);
+	}
+
+	/// <summary>A static saw on the player's wall just ahead of it.</summary>
+	public static void SawAhead()
+	{
+		PlaceEnemy(EnemyType.OneSidedSawStatic, Player.RingRadiusType, Player.AnglePosition + 3f * (int)Player.RingMovingDirection);
 	}
 
 	/// <summary>Continue popup declined once its background can close it.</summary>
 	public static string Decline()
 	{
-		return Do("wait 1.5", "click ContinueGamePopup.OnCloseClicked", "wait 2", "dump");
+		return Do("wait 2", "click ContinueGamePopup.OnCloseClicked", "wait 2", "dump");
 	}
 
 	/// <summary>

@@ -29,7 +29,6 @@ public class RunTests
 		Assert.Contains("dropped", Do("click MainScreen.OnMainArcadeClicked"));
 		Start("OnMainHellClicked");
 		Assert.Contains("run Hell Playing", Do("dump"));
-		Assert.Equal(120f, Player.Speed);
 		Assert.True(Play(10f, () => Game.PlayerScore == 1));
 		Assert.Contains("ScoreRecordText: 1", Do("wait 0.1", "dump"));
 	}

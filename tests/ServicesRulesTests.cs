@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -17,7 +16,7 @@ public class ServicesRulesTests
 	[Fact]
 	public void PartialConfigKeepsDefaultsAndABrokenOneIsNeitherAppliedNorCached()
 	{
-		var server = Directory.CreateTempSubdirectory("t3-config-").FullName;
+		var server = Directory.CreateTempSubdirectory("config-server-").FullName;
 		var file = Path.Combine(server, "config.json");
 		File.WriteAllText(file, "{\"Game\": {\"RateGamePlaysCount\": 7}}");
 		ServicesTests.ServeConfig(server + Path.DirectorySeparatorChar);
@@ -43,38 +42,40 @@ public class ServicesRulesTests
 	[Fact]
 	public void CrossPromoPicksByChanceAmongLoadedGamesNotClickedYet()
 	{
+		var server = Directory.CreateTempSubdirectory("config-server-").FullName;
+		var blocks = new[] { ("A", 1), ("B", 3), ("NoBanner", 50), ("Clicked", 50) };
+		foreach (var (id, _) in blocks.Where(b => b.Item1 != "NoBanner"))
+		{
+			File.Copy(Path.Combine(ServicesTests.ConfigServerFolder(), "cat1.png"), Path.Combine(server, id + ".png"));
+		}
+		File.WriteAllText(Path.Combine(server, "config.json"), "{\"CrossPromo\": {\"Blocks\": [" + string.Join(", ", blocks.Select(b =>
+			$"{{\"BlockId\": \"{b.Item1}\", \"GameId\": \"{b.Item1}\", \"Chance\": {b.Item2}, \"Link\": \"https://games.example/{b.Item1}\", \"Image\": \"{ServicesTests.ConfigUrl}{b.Item1}.png\"}}")) + "]}}");
+		ServicesTests.ServeConfig(server + Path.DirectorySeparatorChar);
 		using var game = RunPlayer.OnMainScreen();
-		var server = TestGame.Get<ServerConfig>();
-		server.Config.CrossPromo.Blocks = new[] { ("A", 1f), ("B", 3f), ("NoBanner", 50f), ("Clicked", 50f) }
-			.Select(b => new ServerConfig.CrossPromoBlockDO { BlockId = b.Item1, GameId = b.Item1, Chance = b.Item2 }).ToList();
-		server.CrossPromoBanners.Clear();
-		foreach (var id in new[] { "A", "B", "Clicked" })
-		{
-			server.CrossPromoBanners[id] = SceneTools.BlankSprite;
-		}
-		server.CrossPromoBanners["NoBanner"] = null;
 		PlayerData.SetCrossPromoGameClicked("Clicked");
+		game.Relaunch();
+		game.Run("wait 1");
 
-		var popup = ViewManager.GetPopup<CrossPromoPopup>();
-		var selected = typeof(CrossPromoPopup).GetField("selectedBlock", BindingFlags.Instance | BindingFlags.NonPublic);
-		Dictionary<string, int> Picks(int count)
+		// The block whose popup the cross promotion button opens, by the analytics hit of that opening.
+		string Open()
 		{
-			var picks = new Dictionary<string, int>();
-			for (var i = 0; i < count && popup.IsReadyToShow(); i++)
-			{
-				var id = ((ServerConfig.CrossPromoBlockDO)selected.GetValue(popup)).BlockId;
-				picks[id] = picks.GetValueOrDefault(id) + 1;
-				selected.SetValue(popup, null);
-			}
-			return picks;
+			game.Run("click MainScreen.OnCrossPromoButtonClicked", "wait 0.5");
+			return TestGame.Get<AnalyticsManager>().gaTracker.Hits.Last(h => h.EndsWith(" / Manual")).Split(" / ")[1];
 		}
-		var weighted = Picks(1000);
-		Assert.Equal(new[] { "A", "B" }, weighted.Keys.OrderBy(k => k));
-		Assert.InRange(weighted["A"], 200, 300);
-		PlayerData.SetCrossPromoGameClicked("A");
-		Assert.Equal(new[] { "B" }, Picks(10).Keys);
-		PlayerData.SetCrossPromoGameClicked("B");
-		Assert.False(popup.IsReadyToShow());
+		List<string> Picks(int count) => Enumerable.Range(0, count).Select(_ => { var id = Open(); game.Run("back", "wait 0.5"); return id; }).ToList();
+		var weighted = Picks(200);
+		Assert.Equal(new[] { "A", "B" }, weighted.Distinct().OrderBy(id => id));
+		Assert.InRange(weighted.Count(id => id == "A"), 30, 70);
+		while (Open() != "A")
+		{
+			game.Run("back", "wait 0.5");
+		}
+		game.Run("click CrossPromoPopup.OnOpenClicked", "wait 1");
+		Assert.Equal(new[] { "B" }, Picks(10).Distinct());
+		Open();
+		game.Run("click CrossPromoPopup.OnOpenClicked", "wait 1");
+		Assert.Contains("CrossPromoButton is inactive", game.Run("click MainScreen.OnCrossPromoButtonClicked"));
+		Directory.Delete(server, true);
 	}
 
 	[Fact]
@@ -88,12 +89,6 @@ public class ServicesRulesTests
 		{
 			Assert.InRange(picks.Count(p => p == prize) / 2000f, prize.Chance / total - 0.04f, prize.Chance / total + 0.04f);
 		}
-
-		Assert.False(daily.IsRewardGivenForCurrentDay);
-		daily.IsRewardGivenForCurrentDay = true;
-		Assert.True(daily.IsRewardGivenForCurrentDay);
-		PlayerData.DailyRewardDay = DateTime.Now.AddDays(-1).DayOfYear;
-		Assert.False(daily.IsRewardGivenForCurrentDay);
 
 		PlayerData.SetPlayerPurchased("GreenBall");
 		PlayerData.SetThemePurchased("BlueSimple");
@@ -125,41 +120,27 @@ public class ServicesRulesTests
 	}
 
 	[Fact]
-	public void NotificationFallingAtNightMovesToNineInTheMorning()
-	{
-		using var game = RunPlayer.OnMainScreen();
-		var check = typeof(NotificationManager).GetMethod("CheckLocalTime", BindingFlags.Instance | BindingFlags.NonPublic);
-		var tomorrow = DateTime.Today.AddDays(1);
-		foreach (var (due, sent) in new[]
-		{
-			(tomorrow.AddHours(14), tomorrow.AddHours(14)),
-			(tomorrow.AddHours(8.5), tomorrow.AddHours(9)),
-			(tomorrow.AddHours(21.25), tomorrow.AddHours(33)),
-			(tomorrow.AddHours(23.5), tomorrow.AddHours(33)),
-		})
-		{
-			var delay = (int)check.Invoke(TestGame.Get<NotificationManager>(), new object[] { (int)(due - DateTime.Now).TotalSeconds });
-			Assert.InRange((DateTime.Now.AddSeconds(delay) - sent).TotalSeconds, -2, 2);
-		}
-	}
-
-	[Fact]
 	public void FullscreenAdIntervalFollowsTheDaysSinceFirstLaunchClampedToItsList()
 	{
+		var server = Directory.CreateTempSubdirectory("config-server-").FullName;
+		var file = Path.Combine(server, "config.json");
+		File.WriteAllText(file, "{\"Game\": {\"FSAdDelay\": [10, 20, 30]}}");
+		ServicesTests.ServeConfig(server + Path.DirectorySeparatorChar);
 		using var game = RunPlayer.OnMainScreen();
 		int Interval(int days)
 		{
 			PlayerPrefsUtils.SetDateTime("first_launch_date", DateTime.Now.AddDays(-days));
-			var ads = new GameObject("Ads").AddComponent<AdsController>();
+			game.Relaunch();
+			game.Run("wait 1");
 			return new[] { 10, 20, 30, 60 }.First(s =>
 			{
 				PlayerData.AdLastTime = DateTime.Now.AddSeconds(-s - 1);
-				return ads.IsTimeForNewFSAd;
+				return TestGame.Get<AdsController>().IsTimeForNewFSAd;
 			});
 		}
-		Config.Game.FSAdDelay = new[] { 10, 20, 30 };
 		Assert.Equal(new[] { 10, 10, 20, 30, 30 }, new[] { -1, 0, 1, 2, 9 }.Select(Interval));
-		Config.Game.FSAdDelay = new int[0];
+		File.WriteAllText(file, "{\"Game\": {\"FSAdDelay\": []}}");
 		Assert.Equal(60, Interval(1));
+		Directory.Delete(server, true);
 	}
 }

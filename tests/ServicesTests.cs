@@ -16,7 +16,7 @@ using static RunPlayer;
 /// </summary>
 public class ServicesTests : IDisposable
 {
-	private const string ConfigUrl = "https://games.example/services/projects/circle/data/v120/config/gp/";
+	internal const string ConfigUrl = "https://games.example/services/projects/circle/data/v120/config/gp/";
 
 	private readonly StringWriter log = new StringWriter();
 	private readonly TextWriter console = Console.Out;
@@ -33,12 +33,12 @@ public class ServicesTests : IDisposable
 	}
 
 	/// <summary>
-	/// One run (tutorial done) that an enemy ends with the given score; the continue is declined.
-	/// Returns the dump back on the main screen.
+	/// One run (tutorial done) that an enemy ends with the given score, reached in god mode (a developer
+	/// build); the continue is declined. Returns the dump back on the main screen.
 	/// </summary>
 	private static string LostRun(int score = 0, string button = "OnMainArcadeClicked")
 	{
-		Start(button);
+		Start(button, godMode: score > 0);
 		return Lose(score);
 	}
 
@@ -51,7 +51,7 @@ public class ServicesTests : IDisposable
 		Environment.SetEnvironmentVariable("WWW_URL_REWRITE", ConfigUrl + "=" + (folder ?? ConfigServerFolder()));
 	}
 
-	private static string ConfigServerFolder([CallerFilePath] string source = "")
+	internal static string ConfigServerFolder([CallerFilePath] string source = "")
 	{
 		foreach (var start in new[] { AppContext.BaseDirectory, Path.GetDirectoryName(source) })
 		{
@@ -152,7 +152,7 @@ public class ServicesTests : IDisposable
 	[Fact]
 	public void RatePopupAfterARecordOnceEnoughPlaysThenAnotherDayOrNeverAfterRating()
 	{
-		using var game = OnMainScreen();
+		using var game = OnMainScreen("DeveloperBuild");
 		DailyRewardTaken();
 		PlayerData.TotalPlaysCount = 3;
 		LostRun(1);
@@ -190,12 +190,16 @@ public class ServicesTests : IDisposable
 	[Fact]
 	public void ServerConfigIsDownloadedAndCachedElseTheCacheElseDefaults()
 	{
-		ServeConfig();
 		using var game = OnMainScreen();
+		Assert.Equal(5, TestGame.Get<ServerConfig>().Config.Game.RateGamePlaysCount);
+		Assert.Equal(200, TestGame.Get<ServerConfig>().Config.CrossPromo.RewardCoins);
+
+		ServeConfig();
+		game.Relaunch();
 		var served = File.ReadAllText(Path.Combine(ConfigServerFolder(), "config.json"));
+		Assert.Contains("CrossPromoButtonText: +150", game.Run("wait 1", "dump"));
 		Assert.Equal(6, TestGame.Get<ServerConfig>().Config.Game.RateGamePlaysCount);
 		Assert.Equal(served, PlayerPrefs.GetString("ServerConfig"));
-		Assert.Contains("CrossPromoButtonText: +150", game.Run("dump"));
 
 		TestGame.NoConfigServer();
 		game.Relaunch();
@@ -203,12 +207,6 @@ public class ServicesTests : IDisposable
 		Assert.True(TestGame.Get<ServerConfig>().ConfigUpdated);
 		Assert.Equal(6, TestGame.Get<ServerConfig>().Config.Game.RateGamePlaysCount);
 		Assert.Equal(150, TestGame.Get<ServerConfig>().Config.CrossPromo.RewardCoins);
-
-		PlayerPrefs.DeleteKey("ServerConfig");
-		game.Relaunch();
-		game.Run("wait 1");
-		Assert.Equal(5, TestGame.Get<ServerConfig>().Config.Game.RateGamePlaysCount);
-		Assert.Equal(200, TestGame.Get<ServerConfig>().Config.CrossPromo.RewardCoins);
 	}
 
 	[Fact]
@@ -235,7 +233,7 @@ public class ServicesTests : IDisposable
 	[Fact]
 	public void LeaderboardsOpenAndArcadeAndHellScoresAreReported()
 	{
-		using var game = OnMainScreen("HellUnlocked");
+		using var game = OnMainScreen("HellUnlocked", "DeveloperBuild");
 		game.Run("click MainScreen.OnLeaderboardsClicked", "wait 1");
 		Assert.Contains("PlayGames: ShowLeaderboardUI", log.ToString());
 		LostRun(3, "OnSmallArcadeClicked");
@@ -258,14 +256,14 @@ public class ServicesTests : IDisposable
 		game.Run("quit");
 		Assert.Equal("Your daily reward is waiting for you!", scheduled[2000].Text);
 		Assert.Equal("The rings miss you. Come back and beat your record!", scheduled[1000].Text);
-		foreach (var n in scheduled.Values)
+		// Due at night, a notification is moved to 9:00 (the delay is whole seconds, so a second before it).
+		foreach (var (id, days) in new[] { (2000, 1), (1000, 3) })
 		{
-			Assert.Equal("Time to play!", n.Title);
-			// The delay is whole seconds, so a time moved to 9:00 may fall a second before it.
-			Assert.InRange(n.FireTime.TimeOfDay, new TimeSpan(8, 59, 58), new TimeSpan(20, 59, 59));
+			var due = DateTime.Now.AddDays(days);
+			var sent = due.Hour >= 21 ? due.Date.AddDays(1).AddHours(9) : due.Hour < 9 ? due.Date.AddHours(9) : due;
+			Assert.Equal("Time to play!", scheduled[id].Title);
+			Assert.InRange((scheduled[id].FireTime - sent).TotalSeconds, -3, 1);
 		}
-		Assert.InRange((scheduled[2000].FireTime - DateTime.Now).TotalHours, 12, 36);
-		Assert.InRange((scheduled[1000].FireTime - DateTime.Now).TotalHours, 60, 84);
 	}
 
 	[Fact]

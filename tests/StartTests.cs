@@ -13,6 +13,8 @@ public class StartTests
 		Assert.Contains("popup PrivacyPolicyPopup", game.Run("wait 1", "dump"));
 		Assert.False(Appodeal.BannerVisible);
 		Assert.Matches("dropped: .*NoAdsButton is inactive", game.Run("click MainScreen.OnNoAdsClicked"));
+		Assert.Contains("dropped: MainArcadeButton is covered by PrivacyPolicyPopup", game.Run("click MainScreen.OnMainArcadeClicked", "wait 1"));
+		Assert.Contains("dropped: no control calls ShopManager.set_IsSubscriptionDiamondActive", game.Run("click ShopManager.set_IsSubscriptionDiamondActive true"));
 
 		var output = game.Run("click PrivacyPolicyPopup.OnCloseClicked", "wait 1", "dump");
 		Assert.DoesNotContain("popup PrivacyPolicyPopup", output);
@@ -44,7 +46,9 @@ public class StartTests
 		PlayerData.ArcadeRecordScore = 65;
 		PlayerData.HellRecordScore = 7;
 		PlayerData.TutorialCompleted = true;
-		TestGame.Get<TasksManager>().InitFirstTask();
+		PlayerData.ActiveTaskNum = 0;
+		PlayerData.SetTaskState("Task1", TaskState.Active);
+		PlayerData.SetTaskData("Task1", 0);
 
 		game.Relaunch();
 		var output = game.Run("wait 1", "dump");
@@ -79,29 +83,42 @@ public class StartTests
 	public void SettingsRestoreSoundMusicAndHelp()
 	{
 		using var game = OnMainScreen();
+		Assert.Contains("popup StaticTutorialPopup", game.Run("click MainScreen.OnHelpClicked", "wait 1", "dump"));
+		Assert.DoesNotContain("popup", game.Run("click StaticTutorialPopup.OnCloseClicked", "wait 1", "dump"));
+		Assert.False(PlayerData.TutorialCompleted);
+		Assert.False(TestGame.Get<TasksManager>().HasActiveTask);
+
+		var audio = TestGame.Get<AudioManager>();
+		var music = (AudioSource)SceneTools.Get(audio, "musicSource");
+		Start("OnMainArcadeClicked");
+		Lose();
+		Assert.True(music.isPlaying);
 		var output = game.Run("click MainScreen.OnSettingsClicked", "wait 1", "click SettingsPopup.OnRestoreClicked", "wait 1", "dump");
 		Assert.Contains("popup SettingsPopup", output);
 		Assert.Contains("popup MessagePopup", output);
 		Assert.Contains("TitleText: Error", output);
+		Assert.Contains("SoundToggle is covered by MessagePopup", game.Run("click AudioManager.OnOffSound false"));
 
-		var sounds = (AudioSource)SceneTools.Get(TestGame.Get<AudioManager>(), "soundSource");
-		game.Run("click AudioManager.OnOffSound false", "click AudioManager.OnOffMusic false");
+		var sounds = (AudioSource)SceneTools.Get(audio, "soundSource");
+		game.Run("back", "wait 1", "click AudioManager.OnOffSound false", "click AudioManager.OnOffMusic false");
+		Assert.False(music.isPlaying);
 		var played = sounds.OneShotCount;
-		game.Run("back", "wait 1", "back", "wait 1");
+		game.Run("back", "wait 1");
 		Assert.Equal(played, sounds.OneShotCount);
-		Assert.Contains("popup StaticTutorialPopup", game.Run("click MainScreen.OnHelpClicked", "wait 1", "dump"));
-		Assert.DoesNotContain("popup", game.Run("back", "wait 1", "dump"));
-		Assert.False(PlayerData.TutorialCompleted);
-		Assert.False(TestGame.Get<TasksManager>().HasActiveTask);
 
 		game.Relaunch();
-		var audio = TestGame.Get<AudioManager>();
+		audio = TestGame.Get<AudioManager>();
+		music = (AudioSource)SceneTools.Get(audio, "musicSource");
 		Assert.False(audio.GetOn("Sound"));
 		Assert.False(audio.GetOn("Music"));
-		PlayerData.TutorialCompleted = true;
-		game.Run("wait 1", "click MainScreen.OnMainArcadeClicked", "wait 1");
-		Assert.IsType<GameScreen>(ViewManager.Instance.CurrentScreen);
-		Assert.False(((AudioSource)SceneTools.Get(audio, "musicSource")).isPlaying);
+		game.Run("wait 1");
+		Start("OnMainArcadeClicked");
+		Assert.False(music.isPlaying);
+		Lose();
+		game.Run("click MainScreen.OnSettingsClicked", "wait 1", "click AudioManager.OnOffMusic true", "back", "wait 1");
+		Assert.False(music.isPlaying);
+		Start("OnMainArcadeClicked");
+		Assert.True(music.isPlaying);
 	}
 
 	[Fact]

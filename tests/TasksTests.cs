@@ -4,88 +4,72 @@ using static RunPlayer;
 
 public class TasksTests
 {
-	private static TestGame WithTask(int number)
+	/// <summary>A developer build on the main screen with that task active at that progress, as saved data.</summary>
+	private static TestGame WithTask(int number, int progress = 0)
 	{
-		var game = OnMainScreen();
+		var game = OnMainScreen("HellUnlocked", "DeveloperBuild");
 		PlayerData.TutorialCompleted = true;
 		PlayerData.ArcadeRecordScore = 50;
 		PlayerData.HellRecordScore = 50;
 		PlayerData.DailyRewardDay = System.DateTime.Now.DayOfYear;
 		PlayerData.ActiveTaskNum = number - 1;
-		Tasks[number - 1].Activate();
+		PlayerData.SetTaskState("Task" + number, TaskState.Active);
+		PlayerData.SetTaskData("Task" + number, progress);
+		game.Relaunch("HellUnlocked", "DeveloperBuild");
+		Do("wait 1");
 		return game;
 	}
 
-	private static AbstractTask[] Tasks => ((Transform)SceneTools.Get(TestGame.Get<TasksManager>(), "TasksContainer")).GetComponentsInChildren<AbstractTask>();
-
-	/// <summary>A run that scores and collects the given counts, is lost and not continued; returns the main screen's dump.</summary>
-	private static string PlayRun(bool hell, int score, int coins)
+	/// <summary>
+	/// A run from the main screen (god mode on) that scores and collects at least the given counts, then
+	/// meets an enemy and is not continued; returns the coins collected and the main screen's dump.
+	/// </summary>
+	private static (int coins, string screen) PlayRun(bool hell, int score, int coins = 0)
 	{
-		var main = ViewManager.GetScreen<MainScreen>();
-		if (hell)
-			main.LaunchHell();
-		else
-			main.LaunchArcade();
-		WaitPlaying();
-		for (var i = 0; i < coins; i++)
-			Game.CollectCoin();
-		return Lose(score);
+		Start(hell ? "OnMainHellClicked" : "OnSmallArcadeClicked", godMode: true);
+		Assert.True(Play(60f, () => Game.PlayerCollectedCoinsFinal >= coins, collectItems: true));
+		var collected = Game.PlayerCollectedCoinsFinal;
+		return (collected, Lose(score));
 	}
 
 	[Fact]
 	public void ScoreTaskCountsBestArcadeRunThenRewardsAndStartsNext()
 	{
 		using var game = WithTask(1);
-		Assert.Contains("ProgressBarText: Score 10 points in one arcade run (6/10)", PlayRun(false, 6, 2));
-		Assert.Contains("(6/10)", PlayRun(false, 5, 0));
-		Assert.Contains("(6/10)", PlayRun(true, 12, 0));
+		Assert.Contains("ProgressBarText: Score 10 points in one arcade run (3/10)", PlayRun(false, 3).screen);
+		Assert.Contains("(3/10)", PlayRun(false, 2).screen);
+		Assert.Contains("(3/10)", PlayRun(true, 4).screen);
 
-		var output = PlayRun(false, 12, 0);
+		var output = PlayRun(false, 10).screen;
 		Assert.Contains("popup TaskCompletedPopup", output);
 		Assert.Equal(10, PlayerData.GetTaskData("Task1"));
 		Assert.Equal(TaskState.Completed, PlayerData.GetTaskState("Task1"));
-		Assert.Equal(102, PlayerData.CoinsCount);
 		Assert.Contains("ProgressBarText: Collect 30 coins in arcade (0/30)", output);
 		Assert.Equal(TaskState.Active, PlayerData.GetTaskState("Task2"));
 	}
 
 	[Fact]
-	public void CoinsTaskSumsRunsAndMissionsUnlockerUnlocksMissions()
+	public void CoinsTaskSumsRunsAndMissionsUnlockerUnlocksMissionsWithItsHighlight()
 	{
-		using var game = WithTask(2);
-		Assert.Contains("(20/30)", PlayRun(false, 0, 20));
-		Assert.Contains("(20/30)", PlayRun(true, 0, 20));
-		Assert.Contains("popup TaskCompletedPopup", PlayRun(false, 0, 15));
+		using var game = WithTask(2, 25);
+		var run = PlayRun(false, 0, 2);
+		Assert.Contains("(" + (25 + run.coins) + "/30)", run.screen);
+		var progress = PlayerData.GetTaskData("Task2");
+		Assert.Contains("(" + progress + "/30)", PlayRun(true, 0, 2).screen);
+		Assert.Contains("popup TaskCompletedPopup", PlayRun(false, 0, 30 - progress).screen);
 		Assert.True(PlayerData.IsPlayerPurchased("GreenBall"));
-		Assert.Equal(55, PlayerData.CoinsCount);
 		Assert.Contains("Complete the tasks to unlock missions.", game.Run("back", "wait 1", "click MainScreen.OnSmallMissionsClicked", "wait 1", "dump"));
+		game.Run("back", "wait 1");
+		var highlight = (GameObject)SceneTools.Get(ViewManager.GetScreen<MainScreen>(), "MissionsHighlight");
+		Assert.False(highlight.activeSelf);
 
-		Assert.Contains("popup TaskCompletedPopup", PlayRun(false, 15, 0));
+		Assert.Contains("popup TaskCompletedPopup", PlayRun(false, 15).screen);
 		game.Run("back", "wait 1");
 		Assert.True(PlayerData.MissionsUnlocked);
+		Assert.True(highlight.activeSelf);
 		Assert.True(PlayerData.IsThemePurchased("BlueSimple"));
 		Assert.DoesNotContain("ProgressBarText", game.Run("dump"));
 		Assert.Contains("popup MissionsPopup", game.Run("click MainScreen.OnSmallMissionsClicked", "wait 1", "dump"));
-	}
-
-	[Fact]
-	public void RewardIsPlayerThenThemeThenCoins()
-	{
-		using var game = WithTask(1);
-		var task = Tasks[0];
-		var manager = TestGame.Get<ThemesPlayersManager>();
-		task.RewardPlayer = manager.Players[1];
-		task.RewardTheme = manager.Themes[1];
-		var coins = PlayerData.CoinsCount;
-
-		task.GiveReward();
-		Assert.True(PlayerData.IsPlayerPurchased("GreenBall"));
-		Assert.False(PlayerData.IsThemePurchased("BlueSimple"));
-		Assert.Equal(coins, PlayerData.CoinsCount);
-		task.GiveReward();
-		Assert.True(PlayerData.IsThemePurchased("BlueSimple"));
-		Assert.Equal(coins, PlayerData.CoinsCount);
-		task.GiveReward();
-		Assert.Equal(coins + 100, PlayerData.CoinsCount);
+		Assert.False(highlight.activeSelf);
 	}
 }

@@ -1,11 +1,12 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): no billing service is reached. The store answers a
-// frame later: it initializes with the builder's products (available, no receipt, empty localized
-// prices), every purchase fails as PaymentDeclined and an Apple restore reports failure. Only a
+// frame later: it initializes with the builder's products (available, no receipt, with the title and
+// price of its catalogue, catalog.json beside this file), every purchase fails as PaymentDeclined and an Apple restore reports failure. Only a
 // test's own UnityPurchasing.TestAcceptsPurchases = true makes purchases succeed, with a Google Play
 // style receipt that SubscriptionManager reads.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.Encodings.Web;
@@ -161,21 +162,22 @@ namespace UnityEngine.Purchasing
 
     public class ProductMetadata
     {
-        public string localizedPriceString { get; } = string.Empty;
-        public string localizedTitle { get; } = string.Empty;
-        public string isoCurrencyCode { get; } = string.Empty;
-        public decimal localizedPrice { get; }
+        public string localizedPriceString { get; init; } = string.Empty;
+        public string localizedTitle { get; init; } = string.Empty;
+        public string isoCurrencyCode { get; init; } = string.Empty;
+        public decimal localizedPrice { get; init; }
     }
 
     public class Product
     {
-        internal Product(ProductDefinition definition)
+        internal Product(ProductDefinition definition, ProductMetadata metadata)
         {
             this.definition = definition;
+            this.metadata = metadata;
         }
 
         public ProductDefinition definition { get; }
-        public ProductMetadata metadata { get; } = new ProductMetadata();
+        public ProductMetadata metadata { get; }
         public bool availableToPurchase { get; } = true;
         public string receipt { get; internal set; }
         public string transactionID { get; internal set; }
@@ -217,7 +219,9 @@ namespace UnityEngine.Purchasing
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             Debug.Log("Purchasing: Initialize " + builder.Products.Count + " products");
-            var store = new StandInStore(listener, builder.Products.Select(definition => new Product(definition)).ToArray());
+            var catalog = JsonSerializer.Deserialize<Dictionary<string, ProductMetadata>>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Purchasing", "catalog.json")));
+            var store = new StandInStore(listener, builder.Products
+                .Select(definition => new Product(definition, catalog.GetValueOrDefault(definition.storeSpecificId) ?? new ProductMetadata())).ToArray());
             LeanTween.delayedCall(0f, () => listener.OnInitialized(store, store));
         }
     }

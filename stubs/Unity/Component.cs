@@ -20,7 +20,6 @@ namespace UnityEngine
         internal override void SetName(string value) => m_GameObject.name = value;
 
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
     }
 
     public class Behaviour : Component

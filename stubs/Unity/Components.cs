@@ -47,9 +47,11 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        public void SetInteger(string name, int value)
-        {
-        }
+        private readonly Dictionary<string, int> m_Integers = new Dictionary<string, int>();
+
+        public void SetInteger(string name, int value) => m_Integers[name] = value;
+
+        public int GetInteger(string name) => m_Integers.TryGetValue(name, out var value) ? value : 0;
     }
 
     public class ParticleSystem : Component

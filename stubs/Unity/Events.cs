@@ -22,11 +22,15 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => m_Calls.Add(call);
+
+        public void Invoke() => m_Calls.ForEach(call => ((UnityAction)call)());
     }
 
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => m_Calls.Add(call);
+
+        public void Invoke(T0 arg0) => m_Calls.ForEach(call => ((UnityAction<T0>)call)(arg0));
     }
 }

@@ -97,20 +97,5 @@ namespace UnityEngine
             }
             return result.ToArray();
         }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            var result = new List<T>();
-            if (includeInactive || activeInHierarchy)
-            {
-                var objects = new List<GameObject>();
-                Engine.Collect(m_Transform, includeInactive, objects);
-                foreach (var go in objects)
-                {
-                    result.AddRange(go.GetComponents<T>());
-                }
-            }
-            return result.ToArray();
-        }
     }
 }
