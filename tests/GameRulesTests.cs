@@ -132,9 +132,10 @@ public class GameRulesTests
 	[Theory]
 	[InlineData(true)]
 	[InlineData(false)]
-	public void GodModeOnlyInADeveloperBuild(bool developer)
+	public void GodModeAndAddedCoinsOnlyInADeveloperBuild(bool developer)
 	{
 		using var game = developer ? OnMainScreen("DeveloperBuild") : OnMainScreen();
+		Assert.Contains("CoinsText: " + (developer ? 500 : 0), Do("click MainScreen.DeveloperAddCoins", "dump"));
 		Start("OnMainArcadeClicked");
 		Do("click GameScreen.GodModeClicked");
 		Assert.Equal(developer, Game.IsGodMode);

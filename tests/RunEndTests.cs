@@ -10,11 +10,8 @@ public class RunEndTests
 		using var game = OnMainScreen();
 		Start("OnMainArcadeClicked");
 		Assert.True(Play(10f, () => Game.PlayerScore == 2));
-		Do("wait 0.1");
-		PlaceEnemy(EnemyType.OneSidedSawStatic, Player.RingRadiusType, Player.AnglePosition);
-		Do("wait 1");
-		Assert.Equal(GameState.Lost, Game.GameState);
-		Assert.Contains("popup ContinueGamePopup", Do("dump"));
+		Die();
+		Assert.Contains("popup ContinueGamePopup", Do("wait 1", "dump"));
 		var screen = Decline();
 		Assert.Contains("screen MainScreen", screen);
 		Assert.Contains("LastScoreText: 2", screen);
@@ -66,7 +63,11 @@ public class RunEndTests
 	public void HellRunKeepsItsOwnRecord()
 	{
 		using var game = OnMainScreen("HellUnlocked", "DeveloperBuild");
+		Assert.Contains("dropped", Do("click MainScreen.OnMainArcadeClicked"));
 		Start("OnMainHellClicked", godMode: true);
+		Assert.Contains("run Hell Playing", Do("dump"));
+		Assert.True(Play(10f, () => Game.PlayerScore == 1));
+		Assert.Contains("ScoreRecordText: 1", Do("wait 0.1", "dump"));
 		var screen = Lose(3);
 		Assert.Contains("HellRecordScoreText: 3", screen);
 		Assert.Contains("RecordScoreText: 3", screen);

@@ -55,10 +55,7 @@ public static class RunPlayer
 			Do("click GameScreen.GodModeClicked");
 	}
 
-	/// <summary>
-	/// Plays through holes up to that score (god mode, where the build has it, keeps the level's
-	/// enemies away), then meets an enemy with god mode off; the continue is declined.
-	/// </summary>
+	/// <summary>Plays through holes up to that score, then meets an enemy; the continue is declined.</summary>
 	public static string Lose(int score = 0)
 	{
 		if (!Play(score * 10f, () => Game.PlayerScore >= score))

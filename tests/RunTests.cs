@@ -21,15 +21,4 @@ public class RunTests
 		Assert.Equal(Game.PlayerCollectedCoinsFinal, PlayerData.CoinsCount);
 		Assert.Contains("CoinsText: " + PlayerData.CoinsCount, Do("dump"));
 	}
-
-	[Fact]
-	public void HellRunPlaysTheHellLevel()
-	{
-		using var game = OnMainScreen("HellUnlocked");
-		Assert.Contains("dropped", Do("click MainScreen.OnMainArcadeClicked"));
-		Start("OnMainHellClicked");
-		Assert.Contains("run Hell Playing", Do("dump"));
-		Assert.True(Play(10f, () => Game.PlayerScore == 1));
-		Assert.Contains("ScoreRecordText: 1", Do("wait 0.1", "dump"));
-	}
 }

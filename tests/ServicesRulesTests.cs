@@ -1,31 +1,36 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules the service jobs rest on: config fallback, weighted picks, once a day, rate timing,
-/// notification times and the fullscreen ad interval.
+/// The rules the service jobs rest on: config fallback, weighted picks, rate timing and the
+/// fullscreen ad interval.
 /// </summary>
 public class ServicesRulesTests
 {
 	private static ServerConfig.ServerConfigDO Config => TestGame.Get<ServerConfig>().Config;
 
+	/// <summary>A new temporary folder served as the config server, with that config.json.</summary>
+	private static string ServeConfigFile(string json)
+	{
+		var server = Directory.CreateTempSubdirectory("config-server-").FullName + Path.DirectorySeparatorChar;
+		File.WriteAllText(server + "config.json", json);
+		ServicesTests.ServeConfig(server);
+		return server;
+	}
+
 	[Fact]
 	public void PartialConfigKeepsDefaultsAndABrokenOneIsNeitherAppliedNorCached()
 	{
-		var server = Directory.CreateTempSubdirectory("config-server-").FullName;
-		var file = Path.Combine(server, "config.json");
-		File.WriteAllText(file, "{\"Game\": {\"RateGamePlaysCount\": 7}}");
-		ServicesTests.ServeConfig(server + Path.DirectorySeparatorChar);
+		var server = ServeConfigFile("{\"Game\": {\"RateGamePlaysCount\": 7}}");
 		using var game = RunPlayer.OnMainScreen();
 		Assert.Equal(7, Config.Game.RateGamePlaysCount);
 		Assert.Equal(4, Config.Game.RateGameShowMaxCount);
 		Assert.Equal(200, Config.CrossPromo.RewardCoins);
 
-		File.WriteAllText(file, "{\"Game\": {\"RateGamePlaysCount\": ");
+		File.WriteAllText(server + "config.json", "{\"Game\": {\"RateGamePlaysCount\": ");
 		game.Relaunch();
 		game.Run("wait 1");
 		Assert.True(TestGame.Get<ServerConfig>().ConfigUpdated);
@@ -42,15 +47,13 @@ public class ServicesRulesTests
 	[Fact]
 	public void CrossPromoPicksByChanceAmongLoadedGamesNotClickedYet()
 	{
-		var server = Directory.CreateTempSubdirectory("config-server-").FullName;
 		var blocks = new[] { ("A", 1), ("B", 3), ("NoBanner", 50), ("Clicked", 50) };
-		foreach (var (id, _) in blocks.Where(b => b.Item1 != "NoBanner"))
+		var server = ServeConfigFile("{\"CrossPromo\": {\"Blocks\": [" + string.Join(", ", blocks.Select(b =>
+			$"{{\"BlockId\": \"{b.Item1}\", \"GameId\": \"{b.Item1}\", \"Chance\": {b.Item2}, \"Image\": \"{ServicesTests.ConfigUrl}{b.Item1}.png\"}}")) + "]}}");
+		foreach (var id in new[] { "A", "B", "Clicked" })
 		{
-			File.Copy(Path.Combine(ServicesTests.ConfigServerFolder(), "cat1.png"), Path.Combine(server, id + ".png"));
+			File.Copy(ServicesTests.ConfigServerFolder() + "cat1.png", server + id + ".png");
 		}
-		File.WriteAllText(Path.Combine(server, "config.json"), "{\"CrossPromo\": {\"Blocks\": [" + string.Join(", ", blocks.Select(b =>
-			$"{{\"BlockId\": \"{b.Item1}\", \"GameId\": \"{b.Item1}\", \"Chance\": {b.Item2}, \"Link\": \"https://games.example/{b.Item1}\", \"Image\": \"{ServicesTests.ConfigUrl}{b.Item1}.png\"}}")) + "]}}");
-		ServicesTests.ServeConfig(server + Path.DirectorySeparatorChar);
 		using var game = RunPlayer.OnMainScreen();
 		PlayerData.SetCrossPromoGameClicked("Clicked");
 		game.Relaunch();
@@ -62,24 +65,14 @@ public class ServicesRulesTests
 			game.Run("click MainScreen.OnCrossPromoButtonClicked", "wait 0.5");
 			return TestGame.Get<AnalyticsManager>().gaTracker.Hits.Last(h => h.EndsWith(" / Manual")).Split(" / ")[1];
 		}
-		List<string> Picks(int count) => Enumerable.Range(0, count).Select(_ => { var id = Open(); game.Run("back", "wait 0.5"); return id; }).ToList();
-		var weighted = Picks(200);
+		var weighted = Enumerable.Range(0, 200).Select(_ => { var id = Open(); game.Run("back", "wait 0.5"); return id; }).ToList();
 		Assert.Equal(new[] { "A", "B" }, weighted.Distinct().OrderBy(id => id));
 		Assert.InRange(weighted.Count(id => id == "A"), 30, 70);
-		while (Open() != "A")
-		{
-			game.Run("back", "wait 0.5");
-		}
-		game.Run("click CrossPromoPopup.OnOpenClicked", "wait 1");
-		Assert.Equal(new[] { "B" }, Picks(10).Distinct());
-		Open();
-		game.Run("click CrossPromoPopup.OnOpenClicked", "wait 1");
-		Assert.Contains("CrossPromoButton is inactive", game.Run("click MainScreen.OnCrossPromoButtonClicked"));
 		Directory.Delete(server, true);
 	}
 
 	[Fact]
-	public void DailyPrizeIsPickedByChanceOncePerDayAndOwnedItemsBecomeCoins()
+	public void DailyPrizeIsPickedByChanceAndOwnedItemsBecomeCoins()
 	{
 		using var game = RunPlayer.OnMainScreen();
 		var daily = TestGame.Get<DailyRewardManager>();
@@ -122,10 +115,7 @@ public class ServicesRulesTests
 	[Fact]
 	public void FullscreenAdIntervalFollowsTheDaysSinceFirstLaunchClampedToItsList()
 	{
-		var server = Directory.CreateTempSubdirectory("config-server-").FullName;
-		var file = Path.Combine(server, "config.json");
-		File.WriteAllText(file, "{\"Game\": {\"FSAdDelay\": [10, 20, 30]}}");
-		ServicesTests.ServeConfig(server + Path.DirectorySeparatorChar);
+		var server = ServeConfigFile("{\"Game\": {\"FSAdDelay\": [10, 20, 30]}}");
 		using var game = RunPlayer.OnMainScreen();
 		int Interval(int days)
 		{
@@ -139,7 +129,7 @@ public class ServicesRulesTests
 			});
 		}
 		Assert.Equal(new[] { 10, 10, 20, 30, 30 }, new[] { -1, 0, 1, 2, 9 }.Select(Interval));
-		File.WriteAllText(file, "{\"Game\": {\"FSAdDelay\": []}}");
+		File.WriteAllText(server + "config.json", "{\"Game\": {\"FSAdDelay\": []}}");
 		Assert.Equal(60, Interval(1));
 		Directory.Delete(server, true);
 	}

@@ -42,30 +42,15 @@ public class ServicesTests : IDisposable
 		return Lose(score);
 	}
 
-	/// <summary>
-	/// Serves the config server from a folder: the repo's stand-in (found upwards from the test's
-	/// output folder, else from this source file, as the output may be outside the repo) or another.
-	/// </summary>
+	/// <summary>Serves the config server from a folder: the repo's stand-in, or another.</summary>
 	internal static void ServeConfig(string folder = null)
 	{
 		Environment.SetEnvironmentVariable("WWW_URL_REWRITE", ConfigUrl + "=" + (folder ?? ConfigServerFolder()));
 	}
 
-	internal static string ConfigServerFolder([CallerFilePath] string source = "")
-	{
-		foreach (var start in new[] { AppContext.BaseDirectory, Path.GetDirectoryName(source) })
-		{
-			for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
-			{
-				var folder = Path.Combine(dir.FullName, "stubs", "config-server");
-				if (Directory.Exists(folder))
-				{
-					return folder + Path.DirectorySeparatorChar;
-				}
-			}
-		}
-		throw new DirectoryNotFoundException("stubs/config-server");
-	}
+	/// <summary>The repo's stubs/config-server, found from this source file.</summary>
+	internal static string ConfigServerFolder([CallerFilePath] string source = "") =>
+		Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", "stubs", "config-server")) + Path.DirectorySeparatorChar;
 
 	[Fact]
 	public void StoreDeclinesRefusesOfflineRestoresAndAcceptsOnlyForTheTest()

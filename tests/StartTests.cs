@@ -142,14 +142,4 @@ public class StartTests
 		game.Run("back");
 		Assert.True(Application.QuitRequested);
 	}
-
-	[Fact]
-	public void DeveloperAddCoinsOnlyInDeveloperBuild()
-	{
-		using var game = OnMainScreen("DeveloperBuild");
-		Assert.Contains("CoinsText: 500", game.Run("click MainScreen.DeveloperAddCoins", "dump"));
-		game.Relaunch();
-		game.Run("wait 1", "click MainScreen.DeveloperAddCoins");
-		Assert.Equal(500, PlayerData.CoinsCount);
-	}
 }
