@@ -169,9 +169,14 @@ public static class Host
 		var views = ViewManager.Instance;
 		var screen = views.CurrentScreen;
 		output.WriteLine("screen " + (screen != null ? screen.GetType().Name : "none") + (ScreenLock.Instance.IsActive ? " (locked)" : string.Empty));
+		output.WriteLine("  music " + (((AudioSource)SceneTools.Get(AudioManager.Instance, "musicSource")).isPlaying ? "playing" : "silent"));
 		if (screen != null)
 		{
 			Contents(screen.transform, output);
+			foreach (var highlight in SceneTools.Hierarchy(screen.transform).Where(go => go.activeInHierarchy && go.name.EndsWith("Highlight")))
+			{
+				output.WriteLine("  " + highlight.name + " shown");
+			}
 		}
 		var open = ((List<BasePopup>)SceneTools.Get(views, "openPopups")).ToList();
 		var closing = SceneTools.SceneObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<BasePopup>())

@@ -88,37 +88,30 @@ public class StartTests
 		Assert.False(PlayerData.TutorialCompleted);
 		Assert.False(TestGame.Get<TasksManager>().HasActiveTask);
 
-		var audio = TestGame.Get<AudioManager>();
-		var music = (AudioSource)SceneTools.Get(audio, "musicSource");
 		Start("OnMainArcadeClicked");
-		Lose();
-		Assert.True(music.isPlaying);
+		Assert.Contains("music playing", Lose());
 		var output = game.Run("click MainScreen.OnSettingsClicked", "wait 1", "click SettingsPopup.OnRestoreClicked", "wait 1", "dump");
 		Assert.Contains("popup SettingsPopup", output);
 		Assert.Contains("popup MessagePopup", output);
 		Assert.Contains("TitleText: Error", output);
 		Assert.Contains("SoundToggle is covered by MessagePopup", game.Run("click AudioManager.OnOffSound false"));
 
-		var sounds = (AudioSource)SceneTools.Get(audio, "soundSource");
-		game.Run("back", "wait 1", "click AudioManager.OnOffSound false", "click AudioManager.OnOffMusic false");
-		Assert.False(music.isPlaying);
+		var sounds = (AudioSource)SceneTools.Get(TestGame.Get<AudioManager>(), "soundSource");
+		Assert.Contains("music silent", game.Run("back", "wait 1", "click AudioManager.OnOffSound false", "click AudioManager.OnOffMusic false", "dump"));
 		var played = sounds.OneShotCount;
 		game.Run("back", "wait 1");
 		Assert.Equal(played, sounds.OneShotCount);
 
 		game.Relaunch();
-		audio = TestGame.Get<AudioManager>();
-		music = (AudioSource)SceneTools.Get(audio, "musicSource");
+		var audio = TestGame.Get<AudioManager>();
 		Assert.False(audio.GetOn("Sound"));
 		Assert.False(audio.GetOn("Music"));
 		game.Run("wait 1");
 		Start("OnMainArcadeClicked");
-		Assert.False(music.isPlaying);
-		Lose();
-		game.Run("click MainScreen.OnSettingsClicked", "wait 1", "click AudioManager.OnOffMusic true", "back", "wait 1");
-		Assert.False(music.isPlaying);
+		Assert.Contains("music silent", Lose());
+		Assert.Contains("music silent", game.Run("click MainScreen.OnSettingsClicked", "wait 1", "click AudioManager.OnOffMusic true", "back", "wait 1", "dump"));
 		Start("OnMainArcadeClicked");
-		Assert.True(music.isPlaying);
+		Assert.Contains("music playing", Do("dump"));
 	}
 
 	[Fact]

@@ -1,4 +1,3 @@
-using UnityEngine;
 using Xunit;
 using static RunPlayer;
 
@@ -59,17 +58,16 @@ public class TasksTests
 		Assert.Contains("popup TaskCompletedPopup", PlayRun(false, 0, 30 - progress).screen);
 		Assert.True(PlayerData.IsPlayerPurchased("GreenBall"));
 		Assert.Contains("Complete the tasks to unlock missions.", game.Run("back", "wait 1", "click MainScreen.OnSmallMissionsClicked", "wait 1", "dump"));
-		game.Run("back", "wait 1");
-		var highlight = (GameObject)SceneTools.Get(ViewManager.GetScreen<MainScreen>(), "MissionsHighlight");
-		Assert.False(highlight.activeSelf);
+		Assert.DoesNotContain("MissionsHighlight", game.Run("back", "wait 1", "dump"));
 
 		Assert.Contains("popup TaskCompletedPopup", PlayRun(false, 15).screen);
-		game.Run("back", "wait 1");
+		var screen = game.Run("back", "wait 1", "dump");
 		Assert.True(PlayerData.MissionsUnlocked);
-		Assert.True(highlight.activeSelf);
+		Assert.Contains("MissionsHighlight shown", screen);
 		Assert.True(PlayerData.IsThemePurchased("BlueSimple"));
-		Assert.DoesNotContain("ProgressBarText", game.Run("dump"));
-		Assert.Contains("popup MissionsPopup", game.Run("click MainScreen.OnSmallMissionsClicked", "wait 1", "dump"));
-		Assert.False(highlight.activeSelf);
+		Assert.DoesNotContain("ProgressBarText", screen);
+		screen = game.Run("click MainScreen.OnSmallMissionsClicked", "wait 1", "dump");
+		Assert.Contains("popup MissionsPopup", screen);
+		Assert.DoesNotContain("MissionsHighlight", screen);
 	}
 }
