@@ -1,8 +1,8 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): no billing service is reached. The store answers a
-// frame later: it initializes with the builder's products (available, no receipt, with the title and
-// price of its catalogue, catalog.json beside this file), every purchase fails as PaymentDeclined and an Apple restore reports failure. Only a
-// test's own UnityPurchasing.TestAcceptsPurchases = true makes purchases succeed, with a Google Play
-// style receipt that SubscriptionManager reads.
+// frame later: it initializes with the builder's products (available, no receipt, titled and priced
+// from its catalogue, catalog.json beside this file), every purchase fails as PaymentDeclined and an
+// Apple restore reports failure. Only a test's own UnityPurchasing.TestAcceptsPurchases = true makes
+// purchases succeed, with a Google Play style receipt that SubscriptionManager reads.
 using System;
 using System.Collections;
 using System.Collections.Generic;
