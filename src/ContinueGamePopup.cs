@@ -70,6 +70,7 @@ public class ContinueGamePopup : StandartPopup
 
     public override void OnBackClicked()
     {
+        ClearTimerAnimation();
         Singleton<AudioManager>.Instance.PlaySound(SoundType.ButtonClick);
 
         Singleton<ViewManager>.Instance.HidePopup(this);

@@ -60,6 +60,20 @@ public class RunEndTests
 	}
 
 	[Fact]
+	public void BackKeyDeclinesTheContinueAndStopsItsCountdown()
+	{
+		using var game = OnMainScreen();
+		Start("OnMainArcadeClicked");
+		Die();
+		Assert.Contains("screen MainScreen", Do("wait 1", "back", "wait 1", "dump"));
+		Start("OnMainArcadeClicked");
+		Die();
+		// Past the end of the first offer's countdown, the new offer can still be taken.
+		Do("wait 3", "click ContinueGamePopup.OnPlayClicked", "wait 1.5");
+		Assert.True(Playing);
+	}
+
+	[Fact]
 	public void HellRunKeepsItsOwnRecord()
 	{
 		using var game = OnMainScreen("HellUnlocked", "DeveloperBuild");
