@@ -22,7 +22,7 @@ public class ContinueGamePopup : StandartPopup
 
         ButtonOutlineImage.fillAmount = 1;
 
-        LeanTween.delayedCall(0.4f, StartTimer);
+        timerAnimation = LeanTween.delayedCall(0.4f, StartTimer);
     }
 
     public void StartTimer()

@@ -185,14 +185,13 @@ public class LevelSettings : MonoBehaviour
 	public LevelDirectionMode LevelDirection => (!FixedRings) ? LevelDirectionMode.InsideRings : LevDir;
 
 	/// <summary>
-	/// Uses LevDir directly rather than LevelDirection, so it ignores FixedRings. Example: 10 rings
-	/// inside gives index 9; outside gives 0.
+	/// Follows LevelDirection. Example: 10 rings inside gives index 9; outside gives 0.
 	/// </summary>
 	public int FinalRingIndex
 	{
 		get
 		{
-			if (LevDir == LevelDirectionMode.InsideRings)
+			if (LevelDirection == LevelDirectionMode.InsideRings)
 			{
 				return RingsCount.Value - 1;
 			}
