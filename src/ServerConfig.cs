@@ -118,13 +118,15 @@ public class ServerConfig : Singleton<ServerConfig>
 
         try
         {
-            // On a parse failure the catch leaves Config and the cache unchanged; only text that
-            // parsed is cached.
-            Config = JsonReader.Deserialize<ServerConfigDO>(configString);
+            // On a parse failure, or text that gives no config, the catch leaves the cache unchanged
+            // and applies it in place of a download; only text that parsed to a config is cached.
+            Config = JsonReader.Deserialize<ServerConfigDO>(configString) ?? throw new FormatException();
             PlayerPrefs.SetString ("ServerConfig", configString);
         }
         catch (Exception)
         {
+            if (string.IsNullOrEmpty(www.error) && PlayerPrefs.HasKey("ServerConfig"))
+                Config = JsonReader.Deserialize<ServerConfigDO>(PlayerPrefs.GetString("ServerConfig"));
         }
 
 
@@ -160,12 +162,14 @@ public class ServerConfig : Singleton<ServerConfig>
 
                 if (string.IsNullOrEmpty(www.error))
                 {
+                    // Each read of www.texture makes a new texture, so it is read once.
+                    var texture = www.texture;
                     // An 8-pixel width or height marks a failed image load in WWW, so that banner
                     // is stored as null.
-                    if (www.texture.width != 8 && www.texture.height != 8)
+                    if (texture.width != 8 && texture.height != 8)
                     {
                         // Pivot at the centre of the full texture.
-                        CrossPromoBanners[block.BlockId] = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+                        CrossPromoBanners[block.BlockId] = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                     }
                     else
                     {

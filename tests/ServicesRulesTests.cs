@@ -34,7 +34,7 @@ public class ServicesRulesTests
 		game.Relaunch();
 		game.Run("wait 1");
 		Assert.True(TestGame.Get<ServerConfig>().ConfigUpdated);
-		Assert.Equal(5, Config.Game.RateGamePlaysCount);
+		Assert.Equal(7, Config.Game.RateGamePlaysCount);
 		Assert.Contains("7", PlayerPrefs.GetString("ServerConfig"));
 
 		TestGame.NoConfigServer();
