@@ -251,9 +251,7 @@ public class AnalyticsManager : Singleton<AnalyticsManager>
 	public void RegisterCrossPromoPopupClicked(string blockId) {
 		if (IsStatisticsDisabled)
 			return;
-		// This reuses the "CrossPromoPopupOpened" category, so clicks are told apart from opens
-		// only by the day number in the label.
-		RegisterGAEvent("CrossPromoPopupOpened", blockId, PlayerData.DaysFromFirstLaunch.ToString());
+		RegisterGAEvent("CrossPromoPopupClicked", blockId, PlayerData.DaysFromFirstLaunch.ToString());
 	}
 
 	public void RegisterRateClicked()

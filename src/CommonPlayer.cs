@@ -49,6 +49,8 @@ public class CommonPlayer : AbstractPlayer
 
 	protected Vector3 mainSpriteNormalScale;
 
+	protected Quaternion mainSpriteNormalRotation;
+
 	public override PlayerTrailHolder PlayerTrailHolder => PlayerTrailHolderTemplate;
 
 	/// <summary>
@@ -69,6 +71,7 @@ public class CommonPlayer : AbstractPlayer
 			// God-mode colour is the normal colour at 40% alpha. Example: alpha 1 becomes 0.4.
 			mainSpriteGodModeColor = new Color(mainSpriteNormalColor.r, mainSpriteNormalColor.g, mainSpriteNormalColor.b, mainSpriteNormalColor.a * 0.4f);
 			mainSpriteNormalScale = MainSprite.transform.localScale;
+			mainSpriteNormalRotation = MainSprite.transform.localRotation;
 		}
 	}
 
@@ -206,6 +209,7 @@ public class CommonPlayer : AbstractPlayer
 			}
 			MainSprite.enabled = true;
 			MainSprite.transform.localScale = mainSpriteNormalScale;
+			MainSprite.transform.localRotation = mainSpriteNormalRotation;
 			StartMoveAnimation();
 			// After a recall the player is briefly invulnerable, for a time taken from server
 			// config.

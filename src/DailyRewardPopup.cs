@@ -38,6 +38,7 @@ public class DailyRewardPopup : StandartPopup
 
     public void Show()
     {
+        oneMoreAvailable = true;
         Singleton<ViewManager>.Instance.ShowPopup(this);
 
         Init();

@@ -181,11 +181,13 @@ public class ScoreBlock : MonoBehaviour
 
     /// <summary>
     /// Two 0.5 s tweens run on the same ring, one for scale and one fading alpha from 0.5 to 0;
-    /// both hide the ring and restore its rest state when done.
+    /// both hide the ring and restore its rest state when done. A new pulse first cancels one still
+    /// running.
     /// </summary>
     private void AnimateCircle()
     {
         ScoreAnimationCircle.gameObject.SetActive(true);
+        LeanTween.cancel(ScoreAnimationCircle.gameObject);
 
         LeanTween.scale(ScoreAnimationCircle.gameObject, finalAnimationScale, 0.5f)
             .setEaseOutCubic()

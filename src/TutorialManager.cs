@@ -88,9 +88,13 @@ public class TutorialManager : MonoBehaviour
 	public void OnPlayerRingChanged()
 	{
 		// This runs on every ring change but only acts during step 3, so ring changes in the other
-		// steps never schedule step 4.
+		// steps never schedule step 4. The index goes back to 0 until step 4 starts, as before step
+		// 1, so later ring changes schedule it no more.
 		if (CurrentStepIndex == 3)
+		{
+			CurrentStepIndex = 0;
 			LeanTween.delayedCall(GameSettings.TutorialFouthStepDelay, ShowStep4);
+		}
 	}
 
 	private void ShowStep1()

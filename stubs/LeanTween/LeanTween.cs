@@ -54,6 +54,11 @@ public class LeanTween
         tweens.RemoveAll(tween => tween.uniqueId == uniqueId);
     }
 
+    public static void cancel(GameObject gameObject)
+    {
+        tweens.RemoveAll(tween => tween.target == gameObject || tween.target == gameObject.transform);
+    }
+
     private static LTDescr Scale(Transform transform, Vector3 to, float time)
     {
         return Add(transform, time, () =>
