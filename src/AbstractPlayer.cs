@@ -146,8 +146,7 @@ public abstract class AbstractPlayer : MoveableRingObject
 
 	protected override void InitSpeedValues()
 	{
-		SpeedSettings speedSettings = SpeedSettings;
-		StartSpeed = speedSettings.StartSpeed.Value * PersonalSpeedCoef;
+		StartSpeed = SpeedSettings.StartSpeed.Value * PersonalSpeedCoef;
 		MaxSpeed = SpeedSettings.MaxSpeed * PersonalSpeedCoef;
 	}
 
@@ -170,25 +169,25 @@ public abstract class AbstractPlayer : MoveableRingObject
 		RingRadiusType oppositeRadius = RingObjectUtils.GetOppositeRadius(base.RingRadiusType);
 		// Lands one degree ahead in the direction of travel, so the player keeps moving during the
 		// jump.
-		float num = AnglePosition + 1f * (float)RingMovingDirection;
-		if (IsJumpToHole(oppositeRadius, num))
+		float nextAnglePosition = AnglePosition + 1f * (float)RingMovingDirection;
+		if (IsJumpToHole(oppositeRadius, nextAnglePosition))
 		{
-			JumpThroughHoleStart(oppositeRadius, num);
+			JumpThroughHoleStart(oppositeRadius, nextAnglePosition);
 		}
 		else
 		{
-			SimpleJump(oppositeRadius, num);
+			SimpleJump(oppositeRadius, nextAnglePosition);
 		}
 	}
 
 	protected bool IsJumpToHole(RingRadiusType nextRadius, float nextAnglePosition)
 	{
-		IEnumerable<Hole> enumerable = ((nextRadius == RingRadiusType.External) ? ParentRing.GetExternalHoles() : ParentRing.GetInternalHoles());
-		foreach (Hole item in enumerable)
+		IEnumerable<Hole> holes = ((nextRadius == RingRadiusType.External) ? ParentRing.GetExternalHoles() : ParentRing.GetInternalHoles());
+		foreach (Hole hole in holes)
 		{
 			// The landing point must lie at least a quarter of the player's angular size from both
 			// hole edges. Example: size 20 gives at least 5 degrees from each edge.
-			if (IsCollide(item) && Math.Min(RingObjectUtils.AngleDistance(item.AngleLeftPoint, nextAnglePosition), RingObjectUtils.AngleDistance(item.AngleRightPoint, nextAnglePosition)) >= ActualAngleSize / 2f * 0.5f)
+			if (IsCollide(hole) && Math.Min(RingObjectUtils.AngleDistance(hole.AngleLeftPoint, nextAnglePosition), RingObjectUtils.AngleDistance(hole.AngleRightPoint, nextAnglePosition)) >= ActualAngleSize / 2f * 0.5f)
 			{
 				return true;
 			}
@@ -298,8 +297,8 @@ public abstract class AbstractPlayer : MoveableRingObject
 		CheckForNewRing();
 		// Forward means a larger absolute index than the previous ring; the first attach also
 		// counts as forward.
-		bool flag = PreviousRing == null || PreviousRing.AbsoluteIndex < ParentRing.AbsoluteIndex;
-		Singleton<GameManager>.Instance.HandlePlayerRingChanged(flag);
+		bool forward = PreviousRing == null || PreviousRing.AbsoluteIndex < ParentRing.AbsoluteIndex;
+		Singleton<GameManager>.Instance.HandlePlayerRingChanged(forward);
 	}
 
 	/// <summary>
