@@ -137,7 +137,7 @@ public abstract class AbstractPlayer : MoveableRingObject
 
 	public virtual void InitPlayer()
 	{
-		InitMoveable(10f, LevelSettings.PlayerSpeedSettings, RingMovingDirection.ClockWise, RingMovingType.Normal, 0f);
+		InitMoveable(GameSettings.PlayerStandartAngleSize, LevelSettings.PlayerSpeedSettings, RingMovingDirection.ClockWise, RingMovingType.Normal, 0f);
 		MaxRingIndex = -1;
 		LastUsedHole = null;
 		godModeTimer = 0f;
@@ -169,7 +169,7 @@ public abstract class AbstractPlayer : MoveableRingObject
 		RingRadiusType oppositeRadius = RingObjectUtils.GetOppositeRadius(base.RingRadiusType);
 		// Lands one degree ahead in the direction of travel, so the player keeps moving during the
 		// jump.
-		float nextAnglePosition = AnglePosition + 1f * (float)RingMovingDirection;
+		float nextAnglePosition = AnglePosition + GameSettings.JumpFixedAngle * (float)RingMovingDirection;
 		if (IsJumpToHole(oppositeRadius, nextAnglePosition))
 		{
 			JumpThroughHoleStart(oppositeRadius, nextAnglePosition);
@@ -187,7 +187,7 @@ public abstract class AbstractPlayer : MoveableRingObject
 		{
 			// The landing point must lie at least a quarter of the player's angular size from both
 			// hole edges. Example: size 20 gives at least 5 degrees from each edge.
-			if (IsCollide(hole) && Math.Min(RingObjectUtils.AngleDistance(hole.AngleLeftPoint, nextAnglePosition), RingObjectUtils.AngleDistance(hole.AngleRightPoint, nextAnglePosition)) >= ActualAngleSize / 2f * 0.5f)
+			if (IsCollide(hole) && Math.Min(RingObjectUtils.AngleDistance(hole.AngleLeftPoint, nextAnglePosition), RingObjectUtils.AngleDistance(hole.AngleRightPoint, nextAnglePosition)) >= ActualAngleSize / 2f * GameSettings.JumpThroughHoleMinimalAngleCoef)
 			{
 				return true;
 			}
@@ -244,7 +244,7 @@ public abstract class AbstractPlayer : MoveableRingObject
 		{
 			ParentRing.NextRing.AttachToRing(this, withUpdatePosition: false);
 		}
-		nextAnglePosition = AnglePosition + 1f * (float)RingMovingDirection;
+		nextAnglePosition = AnglePosition + GameSettings.JumpFixedAngle * (float)RingMovingDirection;
 		Vector3 finishPositionTransform = CalculateMainTransformPosition(nextRadius, nextAnglePosition, true);
 		Vector3 finishPositionSprite = new Vector3(0f, CalculateSpriteOffset(nextRadius), MainSprite.transform.localPosition.z);
 		AnimateJump(finishPositionTransform, finishPositionSprite, delegate

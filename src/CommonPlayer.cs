@@ -127,7 +127,7 @@ public class CommonPlayer : AbstractPlayer
 		}
 		if (recursive)
 		{
-			godModeAnimation = LeanTween.delayedCall(0.1f, delegate
+			godModeAnimation = LeanTween.delayedCall(GameSettings.GodModeBlinkTime, delegate
 			{
 				SetGodModeColor(recursive);
 			});
@@ -142,7 +142,7 @@ public class CommonPlayer : AbstractPlayer
 		}
 		if (recursive)
 		{
-			godModeAnimation = LeanTween.delayedCall(0.1f, delegate
+			godModeAnimation = LeanTween.delayedCall(GameSettings.GodModeBlinkTime, delegate
 			{
 				SetNormalColor(recursive);
 			});
@@ -225,7 +225,7 @@ public class CommonPlayer : AbstractPlayer
 	{
 		// The root and the sprite are tweened over the same 0.06 s, and only the root tween fires
 		// the callback.
-		LeanTween.moveLocal(base.gameObject, finishPositionTransform, 0.06f).setOnComplete(delegate
+		LeanTween.moveLocal(base.gameObject, finishPositionTransform, GameSettings.JumpAnimationTime).setOnComplete(delegate
 		{
 			if (callback != null)
 			{
@@ -233,7 +233,7 @@ public class CommonPlayer : AbstractPlayer
 			}
 			UpdateOrientation();
 		});
-		LeanTween.moveLocal(MainSprite.gameObject, finishPositionSprite, 0.06f);
+		LeanTween.moveLocal(MainSprite.gameObject, finishPositionSprite, GameSettings.JumpAnimationTime);
 	}
 
 	protected override void OnAttachedNewRing()

@@ -112,8 +112,8 @@ public class RingSegment : MonoBehaviour
 			if (i == LineRenderer.positionCount)
 				LineRenderer.positionCount++;
 
-			float sin = Mathf.Sin(0.017453292f * angle);
-			float cos = Mathf.Cos(0.017453292f * angle);
+			float sin = Mathf.Sin(Mathf.Deg2Rad * angle);
+			float cos = Mathf.Cos(Mathf.Deg2Rad * angle);
 			LineRenderer.SetPosition(i, new Vector3(sin, cos, 0.0f));
 			++i;
 		}
