@@ -257,17 +257,17 @@ public class CommonPlayer : AbstractPlayer
 		base.UpdateRAObject();
 		if (PlayerTrailHolderAttached != null)
 		{
-			bool flag = Singleton<GameManager>.Instance.GameState == GameState.Playing;
+			bool playing = Singleton<GameManager>.Instance.GameState == GameState.Playing;
 			// Restarts the trail when play resumes; in other cases its active state simply follows
 			// the Playing state.
-			if (!PlayerTrailHolderAttached.PlayerTrail.gameObject.activeSelf && flag)
+			if (!PlayerTrailHolderAttached.PlayerTrail.gameObject.activeSelf && playing)
 			{
 				PlayerTrailHolderAttached.PlayerTrail.gameObject.SetActive(value: true);
 				PlayerTrailHolderAttached.PlayerTrail.Play();
 			}
 			else
 			{
-				PlayerTrailHolderAttached.PlayerTrail.gameObject.SetActive(flag);
+				PlayerTrailHolderAttached.PlayerTrail.gameObject.SetActive(playing);
 			}
 			PlayerTrailHolderAttached.UpdatePosition(base.transform, MainSprite.transform.localPosition, PlayerTrailHolderOffset * GetPlayerTrailHolderOffsetSign());
 		}

@@ -54,10 +54,10 @@ public class LevelManager : Singleton<LevelManager>
 		{
 			return null;
 		}
-		LevelSettings levelSettings = missions.FirstOrDefault((LevelSettings m) => m.MissionId == missionId);
-		if (levelSettings != null)
+		LevelSettings mission = missions.FirstOrDefault((LevelSettings m) => m.MissionId == missionId);
+		if (mission != null)
 		{
-			return levelSettings;
+			return mission;
 		}
 		return arcadeEasy;
 	}
@@ -69,9 +69,9 @@ public class LevelManager : Singleton<LevelManager>
 	private void FillMissions()
 	{
 		missions = new List<LevelSettings>();
-		foreach (Transform item in MissionsContainer)
+		foreach (Transform child in MissionsContainer)
 		{
-			missions.Add(item.GetComponent<LevelSettings>());
+			missions.Add(child.GetComponent<LevelSettings>());
 		}
 	}
 

@@ -250,9 +250,9 @@ public class LevelSettings : MonoBehaviour
 	/// <summary>
 	/// Unknown types get a fresh default EnemySettings rather than null.
 	/// </summary>
-	public EnemySettings GetSettingsForEnemyType(EnemyType et)
+	public EnemySettings GetSettingsForEnemyType(EnemyType type)
 	{
-		switch (et)
+		switch (type)
 		{
 		default:
 			return new EnemySettings();

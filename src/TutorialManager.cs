@@ -172,14 +172,14 @@ public class TutorialManager : MonoBehaviour
 
 		// The enemies come from the ring after the player's ring, not from the current one.
 		Ring ring = Singleton<GameManager>.Instance.PlayerRing.NextRing;
-		int j = 0;
+		int maskIndex = 0;
 		foreach (var enemy in ring.GetRingObjects<BaseEnemy>())
 		{
-			HighlightEnemy(enemy, Masks[j], 0.7f);
-			j++;
+			HighlightEnemy(enemy, Masks[maskIndex], 0.7f);
+			maskIndex++;
 
 			// At most three enemies are highlighted, so Masks needs at least three entries.
-			if (j >= 3)
+			if (maskIndex >= 3)
 				break;
 		}
 
