@@ -25,8 +25,7 @@ public class PlayerController : MonoBehaviour
 		{
 			return;
 		}
-		Touch touch = Input.touches[0];
-		HandleSimpleControls(touch);
+		HandleSimpleControls(Input.touches[0]);
 	}
 
 	private void HandleSimpleControls(Touch currentTouch)
