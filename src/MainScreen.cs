@@ -139,7 +139,7 @@ public class MainScreen : BaseScreen
 
     private void SetMainScreenMode()
     {
-        if (!PlayerData.HellUnlocked && PlayerData.ArcadeRecordScore >= 66)
+        if (!PlayerData.HellUnlocked && PlayerData.ArcadeRecordScore >= GameSettings.HellUnlockScore)
         {
             PlayerData.HellUnlocked = true;
             AnalyticsManager.Instance.RegisterHellUnlocked();
@@ -461,7 +461,7 @@ public class MainScreen : BaseScreen
     {
         HideAllHighlights();
         AudioManager.Instance.PlaySound(SoundType.ButtonClick);
-        LeanTween.scale(MainArcadeButton, Vector3.zero, 0.2f)
+        LeanTween.scale(MainArcadeButton, Vector3.zero, GameSettings.PlayDownscaleTime)
             .setOnComplete(() =>
                 {
                     if (!PlayerData.TutorialCompleted && TutorialManager.TutorialType == TutorialType.Static)
@@ -481,7 +481,7 @@ public class MainScreen : BaseScreen
     {
         HideAllHighlights();
         AudioManager.Instance.PlaySound(SoundType.ButtonClick);
-        LeanTween.scale(MainHellButton, Vector3.zero, 0.2f)
+        LeanTween.scale(MainHellButton, Vector3.zero, GameSettings.PlayDownscaleTime)
             .setOnComplete(() =>
                 {
                     LaunchHell();
@@ -492,7 +492,7 @@ public class MainScreen : BaseScreen
     {
         HideAllHighlights();
         AudioManager.Instance.PlaySound(SoundType.ButtonClick);
-        LeanTween.scale(SmallArcadeButton, Vector3.zero, 0.2f)
+        LeanTween.scale(SmallArcadeButton, Vector3.zero, GameSettings.PlayDownscaleTime)
             .setOnComplete(() =>
                 {
                     LaunchArcade();
