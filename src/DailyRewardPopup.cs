@@ -207,8 +207,7 @@ public class DailyRewardPopup : StandartPopup
     {
         Singleton<AudioManager>.Instance.PlaySound(SoundType.ButtonClick);
 
-        // CanvasGroupAlpha, 0.2, is used here as the button shrink time in seconds.
-        LeanTween.scale(PlayButton, Vector3.zero, CanvasGroupAlpha)
+        LeanTween.scale(PlayButton, Vector3.zero, GameSettings.PlayDownscaleTime)
             .setOnComplete(() =>
             {
                 PlayButtonBlock.SetActive(false);

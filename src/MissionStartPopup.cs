@@ -56,7 +56,7 @@ public class MissionStartPopup : StandartPopup
 		Singleton<AudioManager>.Instance.PlaySound(SoundType.ButtonClick);
 		// The screen switch waits until the 0.2 s shrink tween ends, so the button visibly
 		// collapses first.
-		LeanTween.scale(PlayButton, Vector3.zero, 0.2f).setOnComplete(() =>
+		LeanTween.scale(PlayButton, Vector3.zero, GameSettings.PlayDownscaleTime).setOnComplete(() =>
 		{
 			ViewManager.GetScreen<GameScreen>().Show(mission);
 			Singleton<ViewManager>.Instance.HidePopup(this, true);
