@@ -39,13 +39,13 @@ public class ScoreBlock : MonoBehaviour
 
         // Divides by lossyScale to get local units back; halving gives a radius, e.g. a 200-unit
         // block at scale 1 gives 100.
-        float limitedHeight = scoreBlockHeight / transform.lossyScale.x / 2;
+        float halfHeight = scoreBlockHeight / transform.lossyScale.x / 2;
 
-        originalAnimationScale = new Vector3(limitedHeight, limitedHeight, 1);
+        originalAnimationScale = new Vector3(halfHeight, halfHeight, 1);
         // The pulse grows the ring to 130% of its rest size, e.g. 100 becomes 130.
-        finalAnimationScale = new Vector3(limitedHeight * 1.3f, limitedHeight * 1.3f, 1);
+        finalAnimationScale = new Vector3(halfHeight * GameSettings.ScoreAnimationScale, halfHeight * GameSettings.ScoreAnimationScale, 1);
 
-        ScoreAnimationCircle.SetFullEllipse(0.03f, ScoreBack.color, true);
+        ScoreAnimationCircle.SetFullEllipse(GameSettings.ScoreAnimationRingWidth, ScoreBack.color, true);
         ScoreAnimationCircle.transform.localScale = originalAnimationScale;
     }
 
@@ -189,7 +189,7 @@ public class ScoreBlock : MonoBehaviour
         ScoreAnimationCircle.gameObject.SetActive(true);
         LeanTween.cancel(ScoreAnimationCircle.gameObject);
 
-        LeanTween.scale(ScoreAnimationCircle.gameObject, finalAnimationScale, 0.5f)
+        LeanTween.scale(ScoreAnimationCircle.gameObject, finalAnimationScale, GameSettings.ScoreAnimationTime)
             .setEaseOutCubic()
             .setOnComplete(() =>
              {
@@ -199,12 +199,12 @@ public class ScoreBlock : MonoBehaviour
 
         LeanTween.value(ScoreAnimationCircle.gameObject, (float value) =>
             {
-                ScoreAnimationCircle.SetSegmentWidthColor(0.03f, new Color(1, 1, 1, value));
-            }, 0.5f, 0, 0.5f)
+                ScoreAnimationCircle.SetSegmentWidthColor(GameSettings.ScoreAnimationRingWidth, new Color(1, 1, 1, value));
+            }, 0.5f, 0, GameSettings.ScoreAnimationTime)
             .setEaseOutQuad()
             .setOnComplete(() =>
              {
-                 ScoreAnimationCircle.SetSegmentWidthColor(0.03f, ScoreBack.color);
+                 ScoreAnimationCircle.SetSegmentWidthColor(GameSettings.ScoreAnimationRingWidth, ScoreBack.color);
                  ScoreAnimationCircle.gameObject.SetActive(false);
              });
 
