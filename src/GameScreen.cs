@@ -245,7 +245,7 @@ public class GameScreen : BaseScreen
 
         // Visible for 3 seconds, then fades out over 0.5 seconds; alpha is reset to 1 while hidden
         // so the next show starts opaque.
-        LeanTween.delayedCall(3f, () =>
+        LeanTween.delayedCall(GameSettings.ActiveTaskOverlayTime, () =>
         {
             LeanTween.alphaCanvas(ActiveTaskBlock, 0f, 0.5f).setOnComplete(() =>
             {
