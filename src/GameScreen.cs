@@ -133,7 +133,7 @@ public class GameScreen : BaseScreen
         LeanTween.value(gameObject, value =>
         {
             actualFakeBlock.CanvasGroup.alpha = value;
-        }, 1f, 0f, 0.3f);
+        }, 1f, 0f, GameSettings.StartAnimationLogoAnimationTime);
 
         // Circle jumps to the size and color of the level's first ring and then animates back
         // toward its own values in Update.
@@ -143,7 +143,7 @@ public class GameScreen : BaseScreen
         currentFakeMainCircleScaleAnimationTime = 0f;
 
         // Waits for the 0.3 second fade of the block before starting the game.
-        LeanTween.delayedCall(0.3f, () =>
+        LeanTween.delayedCall(GameSettings.StartAnimationLogoAnimationTime, () =>
         {
             Singleton<GameManager>.Instance.StartGame(true, () =>
             {
