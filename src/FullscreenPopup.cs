@@ -31,7 +31,7 @@ public abstract class FullscreenPopup : BasePopup
 		LeanTween.value(gameObject, (value) =>
 		{
 			Mask.sizeDelta = new Vector2(value, value);
-		}, 0.0f, screenRect.height * 2.5f, 0.4f).setOnComplete(() =>
+		}, 0.0f, screenRect.height * 2.5f, GameSettings.ScreenMaskAppearTime).setOnComplete(() =>
 		{
 			// Masking is on only while the animation runs.
 			SetMaskEnable(false);
@@ -46,7 +46,7 @@ public abstract class FullscreenPopup : BasePopup
 		LeanTween.value(gameObject, (value) =>
 		{
 			Mask.sizeDelta = new Vector2(value, value);
-		}, screenRect.height * 2.5f, 0.0f, 0.4f).setOnComplete(() =>
+		}, screenRect.height * 2.5f, 0.0f, GameSettings.ScreenMaskDisappearTime).setOnComplete(() =>
 		{
 			SetMaskEnable(false);
 			if (afterAnimation != null)
