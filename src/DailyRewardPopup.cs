@@ -87,8 +87,8 @@ public class DailyRewardPopup : StandartPopup
         // Every prize goes into both halves, so the line can wrap around with no gap.
         foreach (var prize in Singleton<DailyRewardManager>.Instance.Prizes)
         {
-            var newLine = Instantiate(DailyRewardPrizeBlockPrefab);
-            var block = newLine.GetComponent<DailyRewardPrizeBlock>();
+            var blockObject = Instantiate(DailyRewardPrizeBlockPrefab);
+            var block = blockObject.GetComponent<DailyRewardPrizeBlock>();
 
             block.Fill(prize);
 
@@ -97,8 +97,8 @@ public class DailyRewardPopup : StandartPopup
 
             prizeBlocks.Add(block);
 
-            newLine = Instantiate(DailyRewardPrizeBlockPrefab);
-            block = newLine.GetComponent<DailyRewardPrizeBlock>();
+            blockObject = Instantiate(DailyRewardPrizeBlockPrefab);
+            block = blockObject.GetComponent<DailyRewardPrizeBlock>();
 
             block.Fill(prize);
 
