@@ -17,11 +17,11 @@ public class ApplicationManager : MonoBehaviour
 	{
 	    // Returns null when the device culture is not supported, so the current language is then
 	    // left unchanged.
-	    SmartCultureInfo localDevice = LanguageManager.Instance.GetDeviceCultureIfSupported();
+	    SmartCultureInfo deviceCulture = LanguageManager.Instance.GetDeviceCultureIfSupported();
 
-        if (localDevice != null)
+        if (deviceCulture != null)
         {
-            LanguageManager.Instance.ChangeLanguage(localDevice);
+            LanguageManager.Instance.ChangeLanguage(deviceCulture);
         }
        
 		SetABTest();
