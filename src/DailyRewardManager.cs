@@ -30,14 +30,14 @@ public class DailyRewardManager : Singleton<DailyRewardManager>
         // 1.5, and takes the second.
         var sum = Prizes.Sum((p) => p.Chance);
 
-        float seed = UnityEngine.Random.value * sum;
+        float draw = UnityEngine.Random.value * sum;
         foreach (var prize in Prizes)
         {
-            if (seed <= prize.Chance)
+            if (draw <= prize.Chance)
             {
                 return prize;
             }
-            seed -= prize.Chance;
+            draw -= prize.Chance;
         }
 
         // Reached only through float rounding at the top of the range; an empty list throws here.
