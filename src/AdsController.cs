@@ -206,9 +206,9 @@ public class AdsController : Singleton<AdsController>, IBannerAdsPovider, IFSAds
                     if (videoAdProvider == preferedVideoAdProvider)
                         continue;
 
-                    videoAdProvider.ShowVideoAd((loaded1, success1) =>
+                    videoAdProvider.ShowVideoAd((fallbackLoaded, fallbackSuccess) =>
                     {
-                        if (callback != null) callback(loaded1, success1);
+                        if (callback != null) callback(fallbackLoaded, fallbackSuccess);
                     });
                     return;
                 }

@@ -51,10 +51,10 @@ public class PlayGamesController : Singleton<PlayGamesController>
             Debug.Log("GM, success silent = " + success);
             if (!success) {
                 Debug.Log("GM, error = " + error);
-                PlayGamesPlatform.Instance.Authenticate((success1, error1) => {
-                    Debug.Log("GM, success normal = " + success1);
-                    if (!success1) {
-                        Debug.Log("GM, error = " + error1);
+                PlayGamesPlatform.Instance.Authenticate((interactiveSuccess, interactiveError) => {
+                    Debug.Log("GM, success normal = " + interactiveSuccess);
+                    if (!interactiveSuccess) {
+                        Debug.Log("GM, error = " + interactiveError);
                         SwitchPlayGames(false, true);
                     } else {
                         Debug.Log("GM, userName = " + Social.localUser.userName);
