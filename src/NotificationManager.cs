@@ -80,13 +80,13 @@ public class NotificationManager : Singleton<NotificationManager>
 	#endregion
 
 	#region Common
-	private void ScheduleNotification(int type, long timeInSec, string message)
+	private void ScheduleNotification(int notificationId, long timeInSec, string message)
 	{
 		if (!PlayerData.NotificationsEnabled || !PlayerData.RegisteredForNotifications)
 			return;
 
 		string title = LanguageManager.Instance.GetTextValue("notification_Title");
-		BraviNor.PlatformUtils.Notifications.ScheduleNotification(type, timeInSec, title, message);
+		BraviNor.PlatformUtils.Notifications.ScheduleNotification(notificationId, timeInSec, title, message);
 	}
     #endregion
 
