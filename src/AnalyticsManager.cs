@@ -335,15 +335,15 @@ public class AnalyticsManager : Singleton<AnalyticsManager>
         }));
     }
 
-    void RegisterGAEvent(string eventCategory, string eventTitle, int eventLabel) {
-        RegisterGAEvent(eventCategory, eventTitle, eventLabel.ToString());
+    void RegisterGAEvent(string eventCategory, string eventAction, int eventLabel) {
+        RegisterGAEvent(eventCategory, eventAction, eventLabel.ToString());
     }
 
-    void RegisterGAEvent(string eventCategory, string eventTitle, string eventLabel)
+    void RegisterGAEvent(string eventCategory, string eventAction, string eventLabel)
     {
 		if (!BuildConfigurator.Instance.Common.GoogleAnalyticsEnabled)
 			return;
-        EventHitBuilder builder = new EventHitBuilder().SetEventCategory(eventCategory).SetEventAction(eventTitle).SetEventLabel(eventLabel);
+        EventHitBuilder builder = new EventHitBuilder().SetEventCategory(eventCategory).SetEventAction(eventAction).SetEventLabel(eventLabel);
         SetGADimensions(builder);
         gaTracker.LogEvent(builder);
     }
