@@ -22,7 +22,7 @@ public class ContinueGamePopup : StandartPopup
 
         ButtonOutlineImage.fillAmount = 1;
 
-        timerAnimation = LeanTween.delayedCall(0.4f, StartTimer);
+        timerAnimation = LeanTween.delayedCall(GameSettings.PopupAppearTime, StartTimer);
     }
 
     public void StartTimer()

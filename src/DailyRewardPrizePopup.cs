@@ -28,8 +28,8 @@ public class DailyRewardPrizePopup : BaseRewardPopup
             OneMoreTimeButton.SetActive(true);
             OneMoreTimeText.SetActive(true);
 
-            // The offer starts counting down after 0.4 s and runs for the configured seconds.
-            LeanTween.delayedCall(0.4f, StartTimer);
+            // The offer starts counting down once the popup has appeared and runs for the configured seconds.
+            LeanTween.delayedCall(GameSettings.PopupAppearTime, StartTimer);
         }
         else
         {
