@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules the service jobs rest on: config fallback, weighted picks, rate timing and the
+/// The rules the services rest on: config fallback, weighted picks, rate timing and the
 /// fullscreen ad interval.
 /// </summary>
 public class ServicesRulesTests

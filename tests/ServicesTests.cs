@@ -10,7 +10,7 @@ using Xunit;
 using static RunPlayer;
 
 /// <summary>
-/// The jobs whose end is a service stand-in: store, ads, daily reward, rate, subscription, config
+/// What ends in a service stand-in: store, ads, daily reward, rate, subscription, config
 /// server, cross promotion, leaderboards and notifications. Debug logs (the stand-ins' output) are
 /// captured per test.
 /// </summary>
